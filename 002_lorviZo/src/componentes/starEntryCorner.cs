@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace lorviZo.componentes
+{
+    /// <summary>
+    /// Plain Entry without masking, kept as its own type for styling.
+    /// </summary>
+    public class starEntryCorner : Entry
+    {
+        public starEntryCorner()
+        {
+        }
+    }
+}

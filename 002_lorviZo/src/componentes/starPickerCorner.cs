@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace lorviZo.componentes
+{
+    /// <summary>
+    /// Adds nothing to Picker, but its own type lets styles or renderers target it separately.
+    /// </summary>
+    public class starPickerCorner : Picker
+    {
+        public starPickerCorner()
+        {
+        }
+    }
+}
