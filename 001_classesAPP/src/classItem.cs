@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using SQLite;
-using classesAPP.validacao;
 
 namespace classesAPP
 {

@@ -207,4 +207,11 @@ namespace classesAPP
 
 
     }
+
+    /// <summary>
+    /// Status da pré-venda (cd_status); nenhum valor é lido pelo código.
+    /// </summary>
+    public enum statusPreVendaEnum
+    {
+    }
 }

@@ -1,4 +1,4 @@
-namespace lorviZo.interfaces
+namespace classesAPP
 {
     public interface interfaceCaminho
     {
