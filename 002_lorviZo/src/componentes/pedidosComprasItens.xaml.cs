@@ -313,7 +313,7 @@ namespace lorviZo.componentes
 
             // A true result with a zero quantity calls updateRegistroTotal on the existing row.
             // Otherwise the item is inserted with the picker quantity.
-            if (item.verificaQtdItemCarrinho(item.cd_mercadoria, out qtd))
+            if (item.verificaQtdItemCarrinho(item.cd_mercadoria, ref qtd))
             {
                 if (qtd == 0)
                 {

@@ -1,4 +1,3 @@
-using lorviZo.servicos;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

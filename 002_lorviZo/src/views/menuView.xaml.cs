@@ -334,7 +334,7 @@ namespace lorviZo.views
 
             // The page number is the tile's CommandParameter from the XAML, such as 1 for products
             // or 3 for chat, matching the Paginas values.
-            int pagina = Convert.ToInt32(frame.GestureRecognizers[0].CommandParameter.ToString());
+            int pagina = Convert.ToInt32(((TapGestureRecognizer)frame.GestureRecognizers[0]).CommandParameter.ToString());
             onSelectedPage(this, pagina);
           
         }

@@ -1,6 +1,5 @@
 using classesAPP;
 using Rg.Plugins.Popup.Services;
-using lorviZo.services;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -86,7 +86,7 @@ namespace lorviZo.views
 
                 classHorariosEntregas clsHorariosEntregasComprasLocal = new classHorariosEntregas();
                 bool existeHorarios = false;
-                clsHorariosEntregasComprasLocal.existeHorariosEntregasLocais(ref existeHorarios, classHorariosEntregas.metodo.Entrega);
+                clsHorariosEntregasComprasLocal.existeHorariosEntregasLocais(ref existeHorarios, classHorariosEntregas.metodo.entrega);
 
                 if (!existeHorarios)
                 {
@@ -121,7 +121,7 @@ namespace lorviZo.views
 
                 classHorariosEntregas clsHorariosEntregasComprasLocal = new classHorariosEntregas();
                 bool existeHorarios = false;
-                clsHorariosEntregasComprasLocal.existeHorariosEntregasLocais(ref existeHorarios, classHorariosEntregas.metodo.Retirada);
+                clsHorariosEntregasComprasLocal.existeHorariosEntregasLocais(ref existeHorarios, classHorariosEntregas.metodo.retirada);
 
                 if (!existeHorarios)
                 {

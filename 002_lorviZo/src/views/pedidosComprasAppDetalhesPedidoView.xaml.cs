@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 using classesAPP;
 using lorviZo.conversores;
-using static classesAPP.classPedidosComprasAppFilial;
 using static classesAPP.classPedidosComprasApp;
 using static classesAPP.classPedidosComprasAppMercadorias;
 using static classesAPP.classPedidosComprasAppStatus;
@@ -43,7 +42,7 @@ namespace lorviZo.views
 
                 // Only home delivery and branch pickup fill the address area; any other type
                 // leaves both panels hidden, as declared in the XAML.
-                if (_objPedidoCompras.cd_tipoEntrega == (int)tipoEntrega.Entrega)
+                if (_objPedidoCompras.cd_tipoEntrega == (int)enumTiposEntregas.Domicilio)
                 {
                     stckDomicilio.IsVisible = true;
                     stckFilial.IsVisible = false;
@@ -54,7 +53,7 @@ namespace lorviZo.views
 
                     imgEntrega.Source = "localizacao.png";
                 }
-                else if (_objPedidoCompras.cd_tipoEntrega == (int)tipoEntrega.Retirada)
+                else if (_objPedidoCompras.cd_tipoEntrega == (int)enumTiposEntregas.Retirada)
                 {
                     stckDomicilio.IsVisible = false;
                     stckFilial.IsVisible = true;
@@ -126,7 +125,7 @@ namespace lorviZo.views
 
             // Only items with status Conferida open the exchange page; other rows just lose their
             // selection.
-            if (objMercadorias.cd_status == (int)enumStatus.Conferida)
+            if (objMercadorias.cd_status == (int)enumStatusMercadorias.aguardandoTrocaCliente)
             {
                 pedidosComprasAppTrocaMercadoriaView popupPage = new pedidosComprasAppTrocaMercadoriaView(objMercadorias.ID, _objPedidoCompras.ID, _objPedidoCompras.filial);
 

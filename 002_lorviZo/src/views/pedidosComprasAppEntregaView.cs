@@ -33,7 +33,7 @@ namespace lorviZo.views
 
             pop = new popUpNovoEnderecoEntrega();
             popEnderecosEntrega = new popUpEnderecosEntregas(pop);
-            popHorarios = new popUpHorariosEntregas(classesAPP.classHorariosEntregas.metodo.delivery);
+            popHorarios = new popUpHorariosEntregas(classesAPP.classHorariosEntregas.metodo.entrega);
 
             // A newly saved address is shown at once through this handler, and it also reveals the
             // address and detail grids.

@@ -55,7 +55,7 @@ namespace lorviZo.views
                 objconfig.obter();
                 List<classesAPP.classFiliais> lst = new List<classesAPP.classFiliais>();
                 classesAPP.classFiliais objFilial = new classesAPP.classFiliais();
-                objFilial.listaFiliais(out lst);
+                objFilial.listaFiliais(ref lst);
                 // Find returns null when no branch matches the configured one; the Trim calls then
                 // throw, the alert is shown and both labels stay empty.
                 var clienteFilial = lst.Find(o => o.filial == objconfig.pedidoComprasFilial);
@@ -99,7 +99,7 @@ namespace lorviZo.views
                 classesAPP.classCarrinhoCompras objcarrinho = new classesAPP.classCarrinhoCompras();
                 List<classesAPP.classCarrinhoCompras> lstCarrinho = new List<classesAPP.classCarrinhoCompras>();
                 decimal total = 0;
-                objcarrinho.listarRegistrosLocal(out lstCarrinho);
+                objcarrinho.listarRegistrosLocal(ref lstCarrinho);
                 foreach (classesAPP.classCarrinhoCompras x in lstCarrinho)
                 {
                     total += x.quantidade * x.valor;
@@ -154,7 +154,7 @@ namespace lorviZo.views
             classesAPP.classCarrinhoCompras objcarrinho = new classesAPP.classCarrinhoCompras();
             List<classesAPP.classCarrinhoCompras> lstCarrinho = new List<classesAPP.classCarrinhoCompras>();
             decimal total = 0;
-            objcarrinho.listarRegistrosLocal(out lstCarrinho);
+            objcarrinho.listarRegistrosLocal(ref lstCarrinho);
             foreach (classesAPP.classCarrinhoCompras x in lstCarrinho)
             {
                 total += x.quantidade * x.valor;
@@ -259,14 +259,14 @@ namespace lorviZo.views
 
             classesAPP.classCarrinhoCompras objcarrinho = new classesAPP.classCarrinhoCompras();
             List<classesAPP.classCarrinhoCompras> lstCarrinho = new List<classesAPP.classCarrinhoCompras>();
-            objcarrinho.listarRegistrosLocal(out lstCarrinho);
+            objcarrinho.listarRegistrosLocal(ref lstCarrinho);
 
             classesAPP.classConfig objConfig = new classesAPP.classConfig();
             objConfig.obter();
 
             List<classesAPP.classClientesCartoes> lstClienteCartoes = new List<classesAPP.classClientesCartoes>();
             classesAPP.classClientesCartoes objClientesCartoes = new classesAPP.classClientesCartoes();
-            objClientesCartoes.listarRegistroLocal(out lstClienteCartoes);
+            objClientesCartoes.listarRegistroLocal(ref lstClienteCartoes);
 
             
             classesAPP.classFechamentoPedidoCompras objFechamento = new classesAPP.classFechamentoPedidoCompras();

@@ -171,7 +171,7 @@ namespace lorviZo.views
                 // It only keeps the pattern used by the other listings.
                 objMercadoria.onClassMercadoriasCompleted -= ObjMercadoria_onClassMercadoriasCompleted;
                 objMercadoria.onClassMercadoriasCompleted += ObjMercadoria_onClassMercadoriasCompleted;
-                objMercadoria.listarGeral(objFilialSelecionada.filial,e.estrutura,0, string.Empty,false);
+                objMercadoria.listarGeral(objFilialSelecionada.filial,e.estrutura,0, string.Empty,false, false);
             }
             catch (Exception)
             {
@@ -288,7 +288,7 @@ namespace lorviZo.views
             classesAPP.classMercadorias objMercadoria = new classesAPP.classMercadorias();
             objMercadoria.onClassMercadoriasCompleted -= ObjMercadoria_onClassMercadoriasCompleted1;
             objMercadoria.onClassMercadoriasCompleted += ObjMercadoria_onClassMercadoriasCompleted1;
-            objMercadoria.listarGeral(objFilialSelecionada.filial,string.Empty,0, string.Empty, true);
+            objMercadoria.listarGeral(objFilialSelecionada.filial,string.Empty,0, string.Empty, true, false);
         }
 
         private void ObjMercadoria_onClassMercadoriasCompleted1(object sender, classesAPP.classMercadorias.classMercadoriasEventArgs e)
@@ -352,7 +352,7 @@ namespace lorviZo.views
 
                     string codigosProdutos = string.Empty;
 
-                    obj3.listarRegistrosLocal(out lstCarrinho);
+                    obj3.listarRegistrosLocal(ref lstCarrinho);
                     foreach (classesAPP.classCarrinhoCompras item in lstCarrinho)
                     {
                         // Builds a list of product codes with a leading comma, for example
@@ -378,7 +378,7 @@ namespace lorviZo.views
             List<classesAPP.classCarrinhoCompras> lstInsert = new List<classesAPP.classCarrinhoCompras>();
             // The old cart is read before it is deleted, so the quantities can be reapplied.
             // Products missing at the new branch are simply not reinserted.
-            obj3.listarRegistrosLocal(out lstInsert);
+            obj3.listarRegistrosLocal(ref lstInsert);
             // The local cart is emptied before the error check, so a failed request leaves the
             // cart empty.
             obj3.deleteCarrinhoLocal();
@@ -456,7 +456,7 @@ namespace lorviZo.views
                         filialDefault = obj.pedidoComprasFilial;
 
                     classesAPP.classFiliais objFilial = new classesAPP.classFiliais();
-                    if (!objFilial.listaFiliais(out _lstFiliais))
+                    if (!objFilial.listaFiliais(ref _lstFiliais))
                     {
                         DisplayAlert("Quarito", "Erro ao iniciar lista de Filiais: " + objFilial.erro, "OK");
                     }
@@ -502,7 +502,7 @@ namespace lorviZo.views
                 classesAPP.classConfig objConfig = new classesAPP.classConfig();
                 objConfig.obter();
                 obj.numeroClienteLogado = objConfig.numeroClienteLogado;
-                obj.listarLocal(out lstFavoritos);
+                obj.listarLocal(ref lstFavoritos);
                 // No request is sent when there are no favourites, so the loading popup is never
                 // opened and interactions are turned back on right away.
                 if (lstFavoritos.Count == 0)
@@ -568,7 +568,7 @@ namespace lorviZo.views
             {
                 Boolean result = false;
                  
-                if (objEstIntConexaoBanco.existeRegistrosLocais(out result))
+                if (objEstIntConexaoBanco.existeRegistrosLocais(ref result))
                 {
                     if (result)
                     {
@@ -699,7 +699,7 @@ namespace lorviZo.views
            
             evitaLoopSecoes = -1;
             // A new search always resets sorting to promotions.
-            valorOrdenacao = classesAPP.classMercadorias.ordenacao.promocoes;
+            valorOrdenacao = classesAPP.classMercadorias.ordenacao.ofertas;
             habilitarInteracoes(false);
             carregando(true);
             try
@@ -707,7 +707,7 @@ namespace lorviZo.views
                 classesAPP.classMercadorias objMercadoria = new classesAPP.classMercadorias();
                 objMercadoria.onClassMercadoriasCompleted -= ObjMercadoria_onClassMercadoriasCompleted;
                 objMercadoria.onClassMercadoriasCompleted += ObjMercadoria_onClassMercadoriasCompleted;
-                objMercadoria.listarGeral(objFilialSelecionada.filial, string.Empty, 0, _DescricaoBarra, false);
+                objMercadoria.listarGeral(objFilialSelecionada.filial, string.Empty, 0, _DescricaoBarra, false, false);
             }
             catch (Exception error)
             {
@@ -789,7 +789,7 @@ namespace lorviZo.views
                 DisplayAlert("Quarito", "Erro ao listar Itens!", "OK");
             }
         }
-        classesAPP.classMercadorias.ordenacao valorOrdenacao= classesAPP.classMercadorias.ordenacao.semOrdenacao;
+        classesAPP.classMercadorias.ordenacao valorOrdenacao= classesAPP.classMercadorias.ordenacao.secoes;
       
         /// <summary>
         /// The no-argument version always resets sorting to promotions, so refreshing from filters
@@ -797,8 +797,8 @@ namespace lorviZo.views
         /// </summary>
         private void obterRegistroslocal()
         {
-            valorOrdenacao = classesAPP.classMercadorias.ordenacao.promocoes;
-            obterRegistroslocal(classesAPP.classMercadorias.ordenacao.promocoes);
+            valorOrdenacao = classesAPP.classMercadorias.ordenacao.ofertas;
+            obterRegistroslocal(classesAPP.classMercadorias.ordenacao.ofertas);
         }
         private void obterRegistroslocal(classesAPP.classMercadorias.ordenacao ordem)
         {
@@ -809,7 +809,7 @@ namespace lorviZo.views
 
                 classesAPP.classMercadorias obj = new classesAPP.classMercadorias();
                 List<classesAPP.classMercadorias> lstClassMercadoria = new List<classesAPP.classMercadorias>();
-                if (!obj.listarLocal(out lstClassMercadoria, ordem))
+                if (!obj.listarLocal(ref lstClassMercadoria, ordem))
                 {
                     DisplayAlert("Quarito", "Erro ao listar tabela de mercadorias", "OK");
                     actMercadorias.IsVisible = false;
@@ -937,7 +937,7 @@ namespace lorviZo.views
                 lblOrdenacao.FontAttributes = FontAttributes.Bold;
                 lblOrdenacao.FontSize = 16;
                 //Inicia ordenacaoLabel Valor
-                if (valorOrdenacao == classesAPP.classMercadorias.ordenacao.acrescente)
+                if (valorOrdenacao == classesAPP.classMercadorias.ordenacao.descricao)
                 {
                     lblOrdenacao.Text = "A - Z";
                 }
@@ -951,11 +951,11 @@ namespace lorviZo.views
                 {
                     lblOrdenacao.Text = "Maior  Preço";
                 }
-                else if (valorOrdenacao == classesAPP.classMercadorias.ordenacao.promocoes)
+                else if (valorOrdenacao == classesAPP.classMercadorias.ordenacao.ofertas)
                 {
                     lblOrdenacao.Text = "Ofertas especiais";
                 }
-                else if (valorOrdenacao == classesAPP.classMercadorias.ordenacao.semOrdenacao)
+                else if (valorOrdenacao == classesAPP.classMercadorias.ordenacao.secoes)
                 {
                     lblOrdenacao.Text = "Seções";
                 }
@@ -1063,7 +1063,7 @@ namespace lorviZo.views
                 
                 List<classesAPP.classCarrinhoCompras> lst = new List<classesAPP.classCarrinhoCompras>();
                 classesAPP.classCarrinhoCompras obj = new classesAPP.classCarrinhoCompras();
-                obj.listarRegistrosLocal(out lst);
+                obj.listarRegistrosLocal(ref lst);
                
                 decimal tot = 0;
                 foreach (classesAPP.classCarrinhoCompras item in lst)
@@ -1186,7 +1186,7 @@ namespace lorviZo.views
             if (!_habilitarInteracoes)
                 return;
             entryProcurar.Text = null;
-            valorOrdenacao = classesAPP.classMercadorias.ordenacao.promocoes;
+            valorOrdenacao = classesAPP.classMercadorias.ordenacao.ofertas;
             classesAPP.classFiltrosAPP objFiltros = new classesAPP.classFiltrosAPP();
             // Switching section clears the marked filters and resets sorting to promotions, so a
             // new listing never keeps the previous filters.

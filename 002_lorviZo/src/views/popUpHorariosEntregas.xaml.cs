@@ -52,7 +52,7 @@ namespace lorviZo.views {
 				case classHorariosEntregas.metodo.entrega:
 					lblMetodo.Text = "para receber seu pedido em domicílio";
 					break;
-				case classHorariosEntregas.metodo.retirarFilial:
+				case classHorariosEntregas.metodo.retirada:
 					lblMetodo.Text = "para retirar seu pedido na filial";
 					break;
 			}
