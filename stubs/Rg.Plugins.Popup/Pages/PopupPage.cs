@@ -1,0 +1,30 @@
+// Stand-in for Rg.Plugins.Popup (not served here): the page shown above the current page.
+// A ContentPage with the Animation the XAML sets and the background-tap hook the popups override.
+using Rg.Plugins.Popup.Contracts;
+using Xamarin.Forms;
+
+namespace Rg.Plugins.Popup.Pages
+{
+    public class PopupPage : ContentPage
+    {
+        public static readonly BindableProperty AnimationProperty =
+            BindableProperty.Create(nameof(Animation), typeof(IPopupAnimation), typeof(PopupPage));
+
+        /// <summary>
+        /// Kept only so the XAML can set it: no animation is played here.
+        /// </summary>
+        public IPopupAnimation Animation
+        {
+            get { return (IPopupAnimation)GetValue(AnimationProperty); }
+            set { SetValue(AnimationProperty, value); }
+        }
+
+        /// <summary>
+        /// A tap on the dimmed background outside the popup. True lets the popup close.
+        /// </summary>
+        protected virtual bool OnBackgroundClicked()
+        {
+            return true;
+        }
+    }
+}
