@@ -70,7 +70,7 @@ namespace classesAPP
         /// <summary>
         /// {0} receives the postal code exactly as passed in, with no formatting or validation.
         /// </summary>
-        private string _adressURL = "http://viacep.com.br/ws/{0}/json/";
+        private string _adressURL = (System.Environment.GetEnvironmentVariable("LORVIZO_CEP_URL") ?? "http://viacep.com.br/").TrimEnd('/') + "/ws/{0}/json/";
         #endregion
 
         public void getEndereco(string _CEP )

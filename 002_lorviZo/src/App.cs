@@ -22,7 +22,7 @@ namespace lorviZo
         {
             InitializeComponent();
 
-            classesAPP.classModulo.gblWebService = "http://loyalty-api.example:8181/LoyaltyAPIWeb/";
+            classesAPP.classModulo.gblWebService = System.Environment.GetEnvironmentVariable("LORVIZO_WEBSERVICE") ?? "http://loyalty-api.example:8181/LoyaltyAPIWeb/";
             classesAPP.classModulo.filialDefault = 1;
             classesAPP.classModulo.constversao = string.Format("Versão: {0}", VersionTracking.CurrentVersion);
             classesAPP.classModulo.gblNomeBanco = "banco6.sqlite";
