@@ -61,7 +61,7 @@ class Backend
     readonly List<classListaCompartilhamentos> compartilhamentos = new();
     readonly List<classChatClientes> chat = new();
     readonly List<classExtratoFidelidade> extrato = new();
-    int ultimoId;   // one counter for every stored row: ids are unique across tables, which is harmless
+    readonly Dictionary<string, int> ultimoId = new();   // one id sequence per table
 
     static readonly string[] statusPedido = { "", "Pendente de separação", "Em separação", "Pendente de entrega",
         "Aguardando troca do cliente", "Cancelado", "Aguardando pagamento", "Finalizado" };
@@ -75,8 +75,9 @@ class Backend
 
     public static classRetorno Erro(string msg) => new classRetorno { error = true, messageError = msg };
     static classRetorno Amigavel(string msg) => new classRetorno { messageErroAmigavel = msg };
-    int NovoId() => ++ultimoId;
+    int NovoId(string tabela) => ultimoId[tabela] = ultimoId.GetValueOrDefault(tabela) + 1;
     static DateTime Hoje => DateTime.Today;
+    static decimal R(decimal v, int casas = 2) => Math.Round(v, casas, MidpointRounding.AwayFromZero);   // as the app's "N2" shows it
 
     public classRetorno Handle(Req r)
     {
@@ -225,7 +226,7 @@ class Backend
         {
             id = e.id, CEP = T(e.CEP), endereco = T(e.endereco), municipio = T(e.municipio), estado = T(e.estado), bairro = T(e.bairro),
             ValorEntregaNormal = taxa, PercentualDesconto = desconto,
-            ValorEntregaFinal = taxa < 0 ? -1 : Math.Round(taxa * (100 - desconto) / 100, 2),
+            ValorEntregaFinal = taxa < 0 ? -1 : R(taxa * (100 - desconto) / 100, 2),
         };
     }
 
@@ -237,7 +238,7 @@ class Backend
         if (estrelas == 0) return;
         extrato.Add(new classExtratoFidelidade
         {
-            ID = NovoId(), CNPJ_CPF = cpf, historico = historico, estrelas = estrelas,
+            ID = NovoId("extrato"), CNPJ_CPF = cpf, historico = historico, estrelas = estrelas,
             dataLancamento = DateTime.Now, dataExpiracoes = DateTime.Now.AddDays(seed.fidelidade.validadeDias),
         });
     }
@@ -264,7 +265,7 @@ class Backend
             if (!classModulo.validarCPF(cpf)) return Erro("CPF inválido.");
             if (ClientePorCpf(cpf) != null) return Erro("CPF já cadastrado.");
             if (string.IsNullOrWhiteSpace(d.NOME) || string.IsNullOrWhiteSpace(d.senha)) return Erro("Nome e senha são obrigatórios.");
-            c = new classClientes { NUMERO = NovoId(), cpf = cpf, situacao = "A", referencia = "" };
+            c = new classClientes { NUMERO = NovoId("cliente"), cpf = cpf, situacao = "A", referencia = "" };
             c.RECNUM = c.NUMERO;
             clientes.Add(c);
             LancarEstrelas(cpf, "Bônus de cadastro", seed.fidelidade.estrelasCadastro);
@@ -310,7 +311,7 @@ class Backend
         // Direction 1 is the customer writing; the store's side sends with 2 through the same call.
         var nova = new classChatClientes
         {
-            ID = NovoId(), CNPJ_CPF = c.cpf, mensagem = m.mensagem?.Trim() ?? "", imagem = m.imagem, data = DateTime.Now,
+            ID = NovoId("chat"), CNPJ_CPF = c.cpf, mensagem = m.mensagem?.Trim() ?? "", imagem = m.imagem, data = DateTime.Now,
             cd_direcaoEnvio = m.cd_direcaoEnvio == 2 ? 2 : 1,
         };
         chat.Add(nova);
@@ -374,7 +375,7 @@ class Backend
         if (igual.end != null) enderecos.Remove(igual);   // the same address again moves to the newest id
         enderecos.Add((cliente, new classClientesEnderecoEntregas
         {
-            id = NovoId(), CEP = T(e.CEP), endereco = T(e.endereco), municipio = T(e.municipio), bairro = T(e.bairro), estado = T(e.estado),
+            id = NovoId("endereco"), CEP = T(e.CEP), endereco = T(e.endereco), municipio = T(e.municipio), bairro = T(e.bairro), estado = T(e.estado),
         }));
         return new classRetorno { lstClientesEnderecoEntregas = EnderecosComTaxa(cliente, filial, r.Dec("valorTotalCompra")) };
     }
@@ -403,8 +404,8 @@ class Backend
             decimal valor = classModulo.precoFinalMercadoria(m, c.quantidade);
             itens.Add(new classPedidosComprasAppMercadorias
             {
-                descricao = m.descricao, cd_mercadoria = m.mercadoria, quantidade = c.quantidade, UC = m.uc, valor = Math.Round(valor, 4),
-                valorTotal = Math.Round(valor * c.quantidade, 2), foto = m.foto, estrutura = m.estruturaInternet,
+                descricao = m.descricao, cd_mercadoria = m.mercadoria, quantidade = c.quantidade, UC = m.uc, valor = R(valor, 4),
+                valorTotal = R(valor * c.quantidade, 2), foto = m.foto, estrutura = m.estruturaInternet,
                 observacao = c.observacao ?? "", cd_status = 1, status = statusItem[1],
             });
         }
@@ -444,7 +445,7 @@ class Backend
             },
             cab = new classPedidosComprasApp
             {
-                ID = NovoId(), titulo = "Pedido pelo aplicativo", observacao = f.ObservacaoPedidoCompra ?? "",
+                ID = NovoId("pedido"), titulo = "Pedido pelo aplicativo", observacao = f.ObservacaoPedidoCompra ?? "",
                 dataCriacao = DateTime.Now, dataCriacaoCliente = f.dataCriacaoCliente == DateTime.MinValue ? DateTime.Now : f.dataCriacaoCliente,
                 cd_cliente = cliente.NUMERO, cpf = cliente.cpf, nome = cliente.NOME, telCliente = cliente.telefone,
                 filial = filial.filial, fantasia = filial.fantasia, horarioEntrega = horario, cd_tipoEntrega = tipo,
@@ -453,7 +454,7 @@ class Backend
                 cd_origem = 1, pedidoCodigoOrigem = "", pedidoCodigoEntregaIFood = "", pedidoCodigoPedidoIFood = "", MotivoCancelamento = "",
             },
         };
-        foreach (var i in itens) { i.ID = NovoId(); i.cd_PedidosComprasApp = pedido.cab.ID; }
+        foreach (var i in itens) { i.ID = NovoId("item"); i.cd_PedidosComprasApp = pedido.cab.ID; }
         pedido.itens = itens;
         DefinirStatus(pedido.cab, 1);
         Recalcular(pedido);
@@ -486,7 +487,7 @@ class Backend
             i.status = statusItem[i.cd_status];
             i.ImgTrocarVisivel = i.cd_status == 3;
             decimal qtd = i.cd_status == 4 ? 0 : i.cd_status == 2 && i.quantidadeSeparada > 0 ? i.quantidadeSeparada : i.quantidade;
-            i.valorTotal = Math.Round(i.valor * qtd, 2);
+            i.valorTotal = R(i.valor * qtd, 2);
         }
         p.cab.valorTotal = p.itens.Sum(i => i.valorTotal) + p.cab.valorEntrega;
         p.cab.qntItensTotal = p.itens.Count.ToString();
@@ -565,8 +566,8 @@ class Backend
             decimal valor = classModulo.precoFinalMercadoria(m, qtd);
             p.itens.Add(new classPedidosComprasAppMercadorias
             {
-                ID = NovoId(), cd_PedidosComprasApp = p.cab.ID, descricao = m.descricao, cd_mercadoria = m.mercadoria, quantidade = qtd, UC = m.uc,
-                valor = Math.Round(valor, 4), foto = m.foto, estrutura = m.estruturaInternet, cd_status = 1,
+                ID = NovoId("item"), cd_PedidosComprasApp = p.cab.ID, descricao = m.descricao, cd_mercadoria = m.mercadoria, quantidade = qtd, UC = m.uc,
+                valor = R(valor, 4), foto = m.foto, estrutura = m.estruturaInternet, cd_status = 1,
                 observacao = $"Substitui {item.descricao}",
             });
         }
@@ -621,7 +622,7 @@ class Backend
         foreach (var l in lista)
         {
             l.clienteCriador = ClientePorNumero(l.cd_cliente)?.NOME ?? "";
-            l.valorTotal = itensLista.Where(i => i.cd_listaCompras == l.ID).Sum(i => Math.Round(i.valor * i.quantidade, 2));
+            l.valorTotal = itensLista.Where(i => i.cd_listaCompras == l.ID).Sum(i => R(i.valor * i.quantidade, 2));
         }
         return lista;
     }
@@ -634,7 +635,7 @@ class Backend
         if (d.ID == 0)
         {
             if (ClientePorNumero(d.cd_cliente) == null) return Erro("Cliente não encontrado.");
-            l = new classListaCompras { ID = NovoId(), cd_cliente = d.cd_cliente, dataCriacao = DateTime.Now };
+            l = new classListaCompras { ID = NovoId("lista"), cd_cliente = d.cd_cliente, dataCriacao = DateTime.Now };
             listas.Add(l);
         }
         else if ((l = listas.FirstOrDefault(x => x.ID == d.ID)) == null) return Erro("Lista não encontrada.");
@@ -670,12 +671,12 @@ class Backend
             var l = listas.FirstOrDefault(x => x.ID == d.cd_listaCompras);
             if (l == null) return Erro("Lista não encontrada.");
             i = (classListaMercadorias)RuntimeHelpers.GetUninitializedObject(typeof(classListaMercadorias));   // its constructor needs the phone
-            i.ID = NovoId(); i.cd_listaCompras = l.ID; i.filial = l.filial;
+            i.ID = NovoId("itemLista"); i.cd_listaCompras = l.ID; i.filial = l.filial;
             itensLista.Add(i);
         }
         else if ((i = itensLista.FirstOrDefault(x => x.ID == d.ID)) == null) return Erro("Item não encontrado.");
         i.descricao = d.descricao.Trim(); i.cd_mercadoria = d.cd_mercadoria; i.quantidade = d.quantidade; i.valor = d.valor;
-        i.valorTotal = Math.Round(d.valor * d.quantidade, 2); i.observacao = d.observacao ?? "";
+        i.valorTotal = R(d.valor * d.quantidade, 2); i.observacao = d.observacao ?? "";
         i.UC = string.IsNullOrWhiteSpace(d.UC) ? "UN" : d.UC.Trim().ToUpper();
         i.descricaoUC = d.descricaoUC ?? (i.UC == "KG" ? "Quilo" : "Unidade");
         i.comprado = d.comprado; i.foto = d.foto; i.UrlImagem = d.UrlImagem;
@@ -707,7 +708,7 @@ class Backend
         if (c == null) return Erro("CPF não cadastrado.");
         if (c.NUMERO == l.cd_cliente) return Erro("A lista já pertence a esse cliente.");
         if (compartilhamentos.Any(x => x.cd_listaCompras == l.ID && x.cd_cliente == c.NUMERO)) return Erro("A lista já está compartilhada com esse CPF.");
-        compartilhamentos.Add(new classListaCompartilhamentos { ID = NovoId(), cd_listaCompras = l.ID, cd_cliente = c.NUMERO, CPF = c.cpf, nome = c.NOME });
+        compartilhamentos.Add(new classListaCompartilhamentos { ID = NovoId("compartilhamento"), cd_listaCompras = l.ID, cd_cliente = c.NUMERO, CPF = c.cpf, nome = c.NOME });
         Console.WriteLine($"(aviso para {c.NOME}: {r.Str("criador")} compartilhou a lista \"{r.Str("lista")}\")");
         return new classRetorno { lstListaCompartilhamentos = compartilhamentos.Where(x => x.cd_listaCompras == l.ID).ToList() };
     }
