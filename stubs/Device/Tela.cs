@@ -87,15 +87,20 @@ namespace Dispositivo
                 var gaveta = telefone.GavetaAberta();
                 if (gaveta != null)
                 {
+                    Escopo(gaveta);
                     partes.Add(($"=== gaveta {gaveta.Flyout?.Title} ===", Coisas.Count));
                     Andar(gaveta.Flyout, 0);
                 }
                 var topo = telefone.PaginaNoTopo;
                 if (topo != null)
                 {
-                    string titulo = topo is PopupPage ? $"=== popup {topo.GetType().Name} ==="
-                        : string.IsNullOrEmpty(topo.Title) ? $"=== {topo.GetType().Name} ==="
-                        : $"=== {topo.Title} ({topo.GetType().Name}) ===";
+                    foreach (var pagina in telefone.CadeiaDoTopo())
+                        Escopo(pagina);
+                    Escopo(topo);
+                    string tipo = topo.GetType().Name + (Nome(topo) != null ? " " + Nome(topo) : "");
+                    string titulo = topo is PopupPage ? $"=== popup {tipo} ==="
+                        : string.IsNullOrEmpty(topo.Title) ? $"=== {tipo} ==="
+                        : $"=== {topo.Title} ({tipo}) ===";
                     partes.Add((titulo, Coisas.Count));
                     if (!(topo is PopupPage))
                         foreach (var pagina in telefone.CadeiaDoTopo())
