@@ -197,7 +197,7 @@ namespace Dispositivo
             var coisa = int.TryParse(alvo, out var n)
                 ? linhas.FirstOrDefault(c => c.Numero == n)
                 : linhas.FirstOrDefault(c => c.Internos.Any(t => Igual(t, alvo)))
-                  ?? linhas.FirstOrDefault(c => c.Internos.Any(t => t.Contains(alvo, StringComparison.OrdinalIgnoreCase)));
+                  ?? linhas.FirstOrDefault(c => c.Internos.Any(t => Espacos(t).Contains(Espacos(alvo), StringComparison.OrdinalIgnoreCase)));
             if (coisa == null)
                 throw new ErroDeComando($"Não há a linha \"{linha}\" na tela.");
             if (coisa.Lista != null)

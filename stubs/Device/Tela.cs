@@ -482,7 +482,7 @@ namespace Dispositivo
                 return recuo + c.Tipo;
             }
 
-            private static string Uma(string texto) => (texto ?? "").Replace("\r", "").Replace("\n", " / ").Trim();
+            private static string Uma(string texto) => Espacos(texto);
         }
     }
 }

@@ -434,8 +434,13 @@ namespace Dispositivo
             }
         }
 
+        /// <summary>Same text, ignoring case and how the spaces and line breaks fall.</summary>
         internal static bool Igual(string a, string b) =>
-            a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
+            a != null && b != null && string.Equals(Espacos(a), Espacos(b), StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>The text on one line: spaces and line breaks become single spaces.</summary>
+        internal static string Espacos(string texto) =>
+            string.Join(" ", (texto ?? "").Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
     }
 
     /// <summary>A command that cannot be done on this screen (no such field, button, row…).</summary>
