@@ -133,10 +133,12 @@ namespace Dispositivo
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();
     }
 
-    /// <summary>Application.Properties kept in memory for the life of the process.</summary>
+    /// <summary>Application.Properties kept in memory, for one device (a new Telefone starts empty).</summary>
     public sealed class PropriedadesEmMemoria : IDeserializer
     {
         private static IDictionary<string, object> guardadas = new Dictionary<string, object>();
+
+        internal static void Esvaziar() => guardadas = new Dictionary<string, object>();
 
         public Task<IDictionary<string, object>> DeserializePropertiesAsync() =>
             Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(guardadas));

@@ -65,6 +65,7 @@ namespace Dispositivo
             Device.SetFlags(Array.Empty<string>());
             DependencyService.Register<ISystemResourcesProvider, RecursosSistema>();
             DependencyService.Register<IDeserializer, PropriedadesEmMemoria>();
+            PropriedadesEmMemoria.Esvaziar();
 
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName,
                 (p, a) => dialogos.Add(new DialogoPendente(a)));
