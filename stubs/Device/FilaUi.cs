@@ -56,7 +56,8 @@ namespace Dispositivo
 
         public override SynchronizationContext CreateCopy() => this;
 
-        // Async void methods report here too; only WebClient's AsyncOperation counts as a request.
+        // Async void methods report here too; only WebClient's AsyncOperation counts as a request (its
+        // constructor may be inlined into AsyncOperationManager.CreateOperation).
         public override void OperationStarted()
         {
             if (DeAsyncOperation())
@@ -72,7 +73,7 @@ namespace Dispositivo
         private static bool DeAsyncOperation()
         {
             foreach (var quadro in new StackTrace().GetFrames())
-                if (quadro.GetMethod()?.DeclaringType == typeof(AsyncOperation))
+                if (quadro.GetMethod()?.DeclaringType is Type t && (t == typeof(AsyncOperation) || t == typeof(AsyncOperationManager)))
                     return true;
             return false;
         }
