@@ -25,5 +25,16 @@ namespace lorviZo.Tests
             Assert.Null(s.Dialogo);
             Assert.Contains("=== loginView ===", tela);
         }
+    
+        [Fact]
+        public void Depois_do_login_um_novo_inicio_abre_o_menu()
+        {
+            using var s = new Sessao();
+            s.NovoCliente("52998224725", "segredo1");
+            s.Entrar("529.982.247-25", "segredo1");
+
+            s.Reiniciar();
+            Assert.IsType<lorviZo.views.menuPrincipal>(s.Telefone.App.MainPage);
+        }
     }
 }

@@ -51,6 +51,34 @@ namespace lorviZo.Tests
         public string Responder(string texto = "") => Executar("responder " + texto);
         public string Voltar() => Executar("voltar");
 
+        /// <summary>
+        /// A customer on the server, signed up the way the app's sign-up saves one (funcao 2 with the
+        /// customer's JSON); the sign-up job's own test goes through the screens instead.
+        /// </summary>
+        public void NovoCliente(string cpf, string senha, string nome = "MARIA SOUZA", string cep = "80020310")
+        {
+            var cliente = new classesAPP.classClientes
+            {
+                cpf = cpf, senha = senha, NOME = nome, email = "maria@example.com", telefone = "41912345678",
+                CEP = cep, endereco = "Rua XV de Novembro, 100", bairro = "Centro", municipio = "Curitiba", UF = "PR",
+                dataNascimento = new DateTime(1990, 3, 5)
+            };
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(cliente);
+            string resposta = Servidor.Get("LoyaltyAPIWeb/?token=t&funcao=2&JSON=" + Uri.EscapeDataString(json));
+            Assert.Contains("\"error\":false", resposta);
+        }
+
+        /// <summary>Logs in on the login screen and waits for the menu.</summary>
+        public string Entrar(string cpf, string senha)
+        {
+            Digitar("entryCPF", cpf);
+            Digitar("entrySenha", senha);
+            string tela = Tocar("Entrar");
+            Assert.Null(Dialogo);
+            Assert.IsType<lorviZo.views.menuPrincipal>(Telefone.App.MainPage);
+            return tela;
+        }
+
         /// <summary>The dialog waiting for an answer, or null.</summary>
         public string Dialogo => Telefone.Dialogo;
 
