@@ -154,6 +154,7 @@ namespace Dispositivo
         /// </summary>
         public void Bombear()
         {
+            Sincronizar();   // a command may have changed the pages on screen without queuing work
             var relogio = Stopwatch.StartNew();
             long ultimaAtividade = 0;
             while (relogio.Elapsed < EsperaMaxima)
