@@ -235,7 +235,7 @@ namespace lorviZo.views
                 observacao = string.Empty,
                 ID = 0,
                 cd_cliente = _objConfig.numeroClienteLogado,
-                filial = _objConfig.filialDefault
+                filial = classModulo.filialDefault
             };
 
             objListacompras.onClassListaComprasCompleted += ObjListacompras_onClassListaComprasCompleted;
