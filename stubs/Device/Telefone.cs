@@ -7,6 +7,7 @@
 // - holds DisplayAlert / DisplayActionSheet / DisplayPromptAsync until a command answers them;
 // - shows the screen as text (Tela.cs) and runs the user's commands, one a line (Comandos.cs).
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -59,6 +60,9 @@ namespace Dispositivo
             FilaUi.Atual = fila;
             SynchronizationContext.SetSynchronizationContext(fila);
 
+            // A phone set to Brazilian Portuguese: prices, decimals and dates as the app's users type them.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture =
+                CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("pt-BR");
             Device.PlatformServices = new Servicos(this, fila);
             Device.Info = new InfoAparelho();
             Device.SetIdiom(TargetIdiom.Phone);
