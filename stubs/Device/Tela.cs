@@ -279,7 +279,7 @@ namespace Dispositivo
                 if (!telefone.celulasVistas.TryGetValue(celula, out _))
                 {
                     telefone.celulasVistas.Add(celula, null);
-                    lista.SendCellAppearing(celula);
+                    celula.SendAppearing(); // as a platform renderer does: the cell's Appearing, then the list's ItemAppearing
                     CelulasNovas = true;
                 }
                 var linha = Nova(Tipo.Linha, celula, nivel);

@@ -26,5 +26,13 @@ namespace Rg.Plugins.Popup.Pages
         {
             return true;
         }
+
+        /// <summary>
+        /// Android's back button while the popup is on top: false lets the popup close.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
     }
 }
