@@ -22,6 +22,7 @@ namespace Dispositivo
   escolher SELETOR = ITEM   escolhe um item de um seletor (x:Name ou título)
   responder [TEXTO]         responde o diálogo: o botão com esse texto, ou o texto de uma pergunta
   voltar                    botão voltar do Android (fecha popup, gaveta, página modal, volta a navegação)
+  fora                      toca fora do popup (no fundo escurecido)
   gaveta                    abre a gaveta (menu lateral)
   atualizar [LISTA]         puxa a lista para atualizar
   codigo TEXTO              o próximo código de barras que a câmera vai ler
@@ -51,6 +52,7 @@ namespace Dispositivo
                 case "escolher": Escolher(Antes(resto), Depois(resto)); break;
                 case "responder": Responder(resto); break;
                 case "voltar": Voltar(); break;
+                case "fora": Fora(); break;
                 case "gaveta": AbrirGaveta(); break;
                 case "atualizar": Atualizar(resto); break;
                 case "codigo":
@@ -273,6 +275,16 @@ namespace Dispositivo
                 _ = App.MainPage.Navigation.PopModalAsync();
             else
                 throw new ErroDeComando("Nada para voltar: o Android fecharia o app.");
+        }
+
+        /// <summary>A tap on the dimmed background around the top popup.</summary>
+        public void Fora()
+        {
+            SemDialogo();
+            var popups = PopupNavigation.Instance.PopupStack;
+            if (popups.Count == 0)
+                throw new ErroDeComando("Não há popup na tela.");
+            popups[popups.Count - 1].SendBackgroundClick();
         }
 
         /// <summary>Opens the drawer, as the menu button of the title bar does.</summary>

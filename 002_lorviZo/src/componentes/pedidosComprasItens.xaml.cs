@@ -311,7 +311,7 @@ namespace lorviZo.componentes
             item.precoPromocao = _objMecadoria.precoPromocao;
             item.fatorvendamultiplos = _objMecadoria.fatorvendamultiplos;
 
-            // A true result with a zero quantity calls updateRegistroTotal on the existing row.
+            // An existing row (with or without quantity) is updated with updateRegistroTotal.
             // Otherwise the item is inserted with the picker quantity.
             if (item.verificaQtdItemCarrinho(item.cd_mercadoria, ref qtd))
             {
@@ -325,7 +325,7 @@ namespace lorviZo.componentes
                 {
                     item.quantidade = Convert.ToDecimal(pckQuantidade.SelectedItem.ToString(),
                         new CultureInfo("pt-BR").NumberFormat);
-                    item.inserirRegistroLocal();
+                    item.updateRegistroTotal();
                 }
             }
             else

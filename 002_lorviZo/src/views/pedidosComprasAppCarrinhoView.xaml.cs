@@ -110,6 +110,10 @@ namespace lorviZo.views
             obj.uc = e.UC;
             obj.cd_regraPrecos = e.cd_regraPrecos;
             obj.descricaoRegraPreco = e.descricaoRegraPreco;
+            obj.quantidadeRegraPreco = e.quantidadeRegraPreco;
+            obj.precoRegraPreco = e.precoRegraPreco;
+            obj.precoNormal = e.precoNormal;
+            obj.precoPromocao = e.precoPromocao;
             obj.dataFinalRegraPreco = e.dataFinalRegraPreco;
             obj.foto = e.imagem;
             obj.descricao = e.descricao;

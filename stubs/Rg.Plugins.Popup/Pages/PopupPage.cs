@@ -1,5 +1,6 @@
 // Stand-in for Rg.Plugins.Popup (not served here): the page shown above the current page.
 // A ContentPage with the Animation the XAML sets and the background-tap hook the popups override.
+using System.Linq;
 using Rg.Plugins.Popup.Contracts;
 using Xamarin.Forms;
 
@@ -33,6 +34,16 @@ namespace Rg.Plugins.Popup.Pages
         protected override bool OnBackButtonPressed()
         {
             return false;
+        }
+
+        /// <summary>
+        /// The host's tap on the background: the popup's own handler runs, and when it returns true
+        /// the popup closes (unless the handler already closed it).
+        /// </summary>
+        public void SendBackgroundClick()
+        {
+            if (OnBackgroundClicked() && Services.PopupNavigation.Instance.PopupStack.Contains(this))
+                Services.PopupNavigation.Instance.PopAsync();
         }
     }
 }
