@@ -87,6 +87,7 @@ namespace Dispositivo
         public void Abrir(Application app)
         {
             App = app;
+            app.PropertyChanged += App_PropertyChanged;
             app.SendStart();
             Sincronizar();
             Bombear();
@@ -97,6 +98,8 @@ namespace Dispositivo
             if (atual != this)
                 return;
             atual = null;
+            if (App != null)
+                App.PropertyChanged -= App_PropertyChanged;
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
@@ -204,6 +207,20 @@ namespace Dispositivo
         // ---- pages on screen ----
 
         private void Popup_Mudou(object sender, PopupNavigationEventArgs e) => Sincronizar();
+
+        /// <summary>
+        /// A new MainPage takes the whole screen, as the platform's SetPage does: the modal pages shown
+        /// over the old one go with it.
+        /// </summary>
+        private void App_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(Application.MainPage) || App.MainPage == null)
+                return;
+            var navegacao = App.MainPage.Navigation;
+            for (int n = navegacao.ModalStack.Count; n > 0; n--)
+                navegacao.PopModalAsync(false);
+            Sincronizar();
+        }
 
         /// <summary>
         /// What a renderer does as pages come and go: every page now on screen is platform-enabled

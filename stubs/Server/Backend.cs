@@ -459,6 +459,8 @@ class Backend
         DefinirStatus(pedido.cab, 1);
         Recalcular(pedido);
         pedidos.Add(pedido);
+        Console.WriteLine($"(pedido {pedido.cab.ID}: {(entrega ? "entrega" : "retirada")} {horario}, {forma.descricao}" +
+            (pedido.pagamento.trocoPara > 0 ? $", troco para {pedido.pagamento.trocoPara.ToString("N2", new CultureInfo("pt-BR"))}" : "") + ")");
 
         pedido.estrelas = (int)Math.Floor(valorItens / seed.fidelidade.reaisPorEstrela);
         LancarEstrelas(cliente.cpf, $"Compra - Pedido Nº {pedido.cab.ID}", pedido.estrelas);

@@ -1,8 +1,10 @@
 // Stand-in for Xamarin.Forms.ConvertersPack (not served here): CurrencyConverter shows a decimal as
-// pt-BR money text and reads the text back. 50m gives "50,00"; "50", "50,00", "R$ 50,00" and
-// "1.234,50" read back as decimals; text that is no number reads back as 0.
+// pt-BR money text and reads the text back as a money entry does: its digits are cents, so each
+// digit typed at the end shifts in ("0,00" + "5" is 0,05; "5,00" + "0" is 50,00; "R$ 1.234,50" is
+// 1234,50); text without digits reads back as 0.
 using System;
 using System.Globalization;
+using System.Linq;
 using Xamarin.Forms;
 
 namespace Xamarin.Forms.ConvertersPack
@@ -42,17 +44,9 @@ namespace Xamarin.Forms.ConvertersPack
 
         private static decimal Ler(string texto)
         {
-            if (string.IsNullOrWhiteSpace(texto))
-                return 0m;
-            texto = texto.Replace("R$", "").Trim();
-
-            // A lone dot followed by other than three digits ("50.5") is taken as the decimal point.
-            var ponto = texto.LastIndexOf('.');
-            if (ponto >= 0 && texto.IndexOf(',') < 0 && texto.IndexOf('.') == ponto && texto.Length - ponto - 1 != 3)
-                texto = texto.Replace('.', ',');
-
+            string digitos = new string((texto ?? "").Where(char.IsDigit).ToArray());
             decimal valor;
-            return decimal.TryParse(texto, NumberStyles.Number, PtBr, out valor) ? valor : 0m;
+            return digitos.Length > 0 && decimal.TryParse(digitos, NumberStyles.None, CultureInfo.InvariantCulture, out valor) ? valor / 100m : 0m;
         }
     }
 }

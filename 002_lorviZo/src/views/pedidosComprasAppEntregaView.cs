@@ -130,7 +130,6 @@ namespace lorviZo.views
 
         private void PopFormasPagamentos_onClicked(object sender, classesAPP.classFormasPagamentosApp e)
         {
-            popFormasPagamentos = new popUpFormasPagamentos(2);
             objFormasPagamentosApp = e;
 
             primeiraEntrada = false;

@@ -125,7 +125,6 @@ namespace lorviZo.views
 
         private void PopFormasPagamentos_onClicked(object sender, classesAPP.classFormasPagamentosApp e)
         {
-            popFormasPagamentos = new popUpFormasPagamentos(1);
             this.objFormasPagamentosApp = e;
 
             primeiraEntrada = false;

@@ -112,10 +112,9 @@ namespace lorviZo.views
                     // label and its caption follow the same test.
                     if (6 == _objFechamento.objFormasPagamentos.cd_TiposFormasPagPDV)
                     {
-                        // Change is trocoPara minus the purchase value only; the delivery fee is
-                        // not subtracted. Example: trocoPara 100,00 and purchase 50,00 show 50,00
-                        // even when the total with fee is 57,00.
-                        lblTrocoPara.Text = "R$ " + (_objFechamento.objFormasPagamentos.trocoPara - valorTotal).ToString("N2", new System.Globalization.CultureInfo("pt-BR").NumberFormat);
+                        // Change is trocoPara minus the total with the final fee. Example: trocoPara
+                        // 100,00, purchase 50,00 and final fee 7,00 show 43,00.
+                        lblTrocoPara.Text = "R$ " + (_objFechamento.objFormasPagamentos.trocoPara - (valorTotal + objEntrega.ValorEntregaFinal)).ToString("N2", new System.Globalization.CultureInfo("pt-BR").NumberFormat);
                     }
 
 

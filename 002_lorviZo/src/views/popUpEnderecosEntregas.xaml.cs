@@ -52,9 +52,9 @@ namespace lorviZo.views
 
             await PopupNavigation.Instance.PopAsync();
 
-            // onClicked must already have a subscriber, because it is invoked without a null
-            // check.
-            onClicked.Invoke(sender,index);
+            // onClicked has no subscriber when the list was never opened (no saved address yet);
+            // the host page then takes the new address through its own subscription.
+            onClicked?.Invoke(sender,index);
         }
 
         void iniciarListSecoes()

@@ -316,13 +316,12 @@ namespace lorviZo.views
 
         private async void ObjEnderecoEntrega_onclassClientesEnderecoEntregasCompleted(object sender, classClientesEnderecoEntregas.classClientesEnderecoEntregasEventArgs e)
         {
-            // The insert can return the typed postal code together with the generic one. A single
-            // record with ValorEntregaNormal of -1 means no delivery to this address, so the form
-            // is shown again.
+            // The insert returns the customer's addresses. A single record with ValorEntregaNormal
+            // of -1 means no delivery to this address, so the form is shown again.
             if (!e.erro)
             {
-                //Verifica se retornou somente um endereco pois o inserir retorna o cep mais e o cep generico
-                if (e.objClientesEnderecoEntregas.Count == 1)
+                //Verifica se retornou somente um endereco sem entrega (valor -1)
+                if (e.objClientesEnderecoEntregas.Count == 1 && e.objClientesEnderecoEntregas.First().ValorEntregaNormal == -1)
                 {
                     //caso possua um retorno de um endereco o objClientesEnderecoEntregas.First() irá no primeiro registro da lista e verificar seu valor
                     if (e.objClientesEnderecoEntregas.First().ValorEntregaNormal == -1)
@@ -336,7 +335,7 @@ namespace lorviZo.views
                 {
 
 
-                    //apagar registros caso o retorno da lista seja maior que um registro
+                    //apagar registros e gravar os enderecos retornados
                     classClientesEnderecoEntregas objClientesEnderecoEntregas = new classClientesEnderecoEntregas();
                     // Local delivery addresses are deleted and rebuilt from the returned list. One
                     // object is refilled for each row and inserted in ascending id order.
