@@ -120,6 +120,7 @@ namespace lorviZo.views
                 {
                     // The popup closes before onDelete fires, so the handler runs with this page
                     // already off the stack; onDelete must have a subscriber or the call throws.
+                    _lctPopAtivado = false;
                     await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                     onDelete(this, _objPedidoCompras);
                 }
@@ -166,6 +167,7 @@ namespace lorviZo.views
                 // that is not on the popup stack.
                 if (popAtivado)
                 {
+                    _lctPopAtivado = false;
                     Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                 }
 
@@ -228,6 +230,7 @@ namespace lorviZo.views
 
                     if (popAtivado)
                     {
+                        _lctPopAtivado = false;
                         Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                     }
 
@@ -245,6 +248,7 @@ namespace lorviZo.views
             {
                 if (popAtivado)
                 {
+                    _lctPopAtivado = false;
                     Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
                 }
 
