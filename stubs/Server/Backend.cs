@@ -544,11 +544,14 @@ class Backend
             lstSugestoes = escolhidos.Take(5).Select((s, n) => new classSugestoes
             {
                 ID = n + 1, cd_pedidosComprasAppMercadorias = id, cd_mercadoria = s.mercadoria, descricao = s.descricao,
-                quantidade = s.uc.ToLower() != item.UC.ToLower() ? 1 : s.uc.ToLower() == "kg" ? item.quantidade : Math.Max(1, Math.Floor(item.quantidade)),
+                quantidade = Multiplo(s, s.uc.ToLower() != item.UC.ToLower() ? 1 : s.uc.ToLower() == "kg" ? item.quantidade : Math.Max(1, Math.Floor(item.quantidade))),
                 objSugestoesFinalizada = null,
             }).ToList(),
         };
     }
+
+    /// <summary>A quantity the product is sold in: up to the next multiple of its sale factor.</summary>
+    static decimal Multiplo(Produto p, decimal q) => p.fatorvendamultiplos > 0 ? Math.Ceiling(q / p.fatorvendamultiplos) * p.fatorvendamultiplos : q;
 
     /// <summary>The customer's choice for an item awaiting a swap: the chosen products become new items, the original one unavailable.</summary>
     classRetorno EscolherSubstitutos(Req r)

@@ -95,9 +95,9 @@ namespace lorviZo.componentes
         {
             List<string> quantidadesLista = new List<string>();
 
-            // With no multiple, the list depends on uc. Only "un", "ub" and "kg" (any case) fill
-            // it. Any other unit leaves the picker with no items.
-            if (_objSugestao.fatorvendamultiplos == 0)
+            // With no multiple, or for kg, the list depends on uc. Only "un", "ub" and "kg" (any
+            // case) fill it. Any other unit leaves the picker with no items.
+            if (_objSugestao.fatorvendamultiplos == 0 || _objSugestao.uc.ToLower() == "kg")
             {
                 if (_objSugestao.uc.ToLower() == "un" || _objSugestao.uc.ToLower() == "ub")
                 {
