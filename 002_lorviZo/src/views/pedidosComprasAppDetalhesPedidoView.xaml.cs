@@ -123,8 +123,8 @@ namespace lorviZo.views
 
             var objMercadorias = (classPedidosComprasAppMercadorias)e.SelectedItem;
 
-            // Only items with status Conferida open the exchange page; other rows just lose their
-            // selection.
+            // Only items awaiting the customer's swap open the exchange page; other rows just
+            // lose their selection.
             if (objMercadorias.cd_status == (int)enumStatusMercadorias.aguardandoTrocaCliente)
             {
                 pedidosComprasAppTrocaMercadoriaView popupPage = new pedidosComprasAppTrocaMercadoriaView(objMercadorias.ID, _objPedidoCompras.ID, _objPedidoCompras.filial);
