@@ -1295,7 +1295,7 @@ namespace classesAPP
                 wc.Headers[HttpRequestHeader.ContentType] = "application/json";
 
                 string str_url = string.Format("{0}?token={1}&funcao={2}&id={3}&quantidade={4}&status={5}&UC={6}&mercadoriaCodigoOrigem={7}&pedidoCodigoOrigem={8}&filial={9}&usuario={10}",
-                    classModulo.gblWebService, _token, 119, id, quantidade, status, codificar(uc), mercadoriaCodigoOrigem, codificar(pedidoCodigoOrigem),
+                    classModulo.gblWebService, _token, 119, id, quantidade.ToString().Replace(",", "."), status, codificar(uc), mercadoriaCodigoOrigem, codificar(pedidoCodigoOrigem),
                     filial, cd_usuario);
                 str_url = colocarStringConexao(str_url);
 
@@ -2783,7 +2783,7 @@ namespace classesAPP
 
                 string str_url = string.Format("{0}?token={1}&funcao={2}&cd_pedidoscomprasapp={3}&cd_mercadoria={4}&valor={5}&quantidade={6}", classModulo.gblWebService,
                     _token, 107, objPedidosComprasAppMercadorias.cd_PedidosComprasApp, objPedidosComprasAppMercadorias.cd_mercadoria,
-                    objPedidosComprasAppMercadorias.valor, objPedidosComprasAppMercadorias.quantidade);
+                    objPedidosComprasAppMercadorias.valor.ToString().Replace(",", "."), objPedidosComprasAppMercadorias.quantidade.ToString().Replace(",", "."));
                 str_url = colocarStringConexao(str_url);
 
 
