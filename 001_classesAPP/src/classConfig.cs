@@ -121,7 +121,7 @@ namespace classesAPP
         {
             try
             {
-                _conexao.Query<classConfig>("update tblConfig SET stringConexaoMultiBanco = ?", _stringConexaoMultiBanco);
+                _conexao.Query<classConfig2>("update tblConfig2 SET stringConexaoMultiBanco = ?", _stringConexaoMultiBanco);
 
                 return true;
             }
