@@ -42,8 +42,7 @@ namespace classesAPP
         public string UrlImagem { get; set; }
 
         /// <summary>
-        /// Uses the connection made in the constructor. Unlike the other classes, this one does not
-        /// use classModulo.conexaoGeral.
+        /// Uses the connection taken in the constructor.
         /// </summary>
         public bool criarTabela()
         {
@@ -71,14 +70,12 @@ namespace classesAPP
 
         private SQLiteConnection _conexao;
         /// <summary>
-        /// Every instance opens its own SQLite connection to the same database file. Creating many
-        /// instances opens many connections.
+        /// Every instance shares classModulo.conexaoGeral, so listing many rows opens no
+        /// connection.
         /// </summary>
         public classListaMercadorias()
         {
-            string _caminhoBanco = DependencyService.Get<interfaceCaminho>().obterCaminho(classModulo.gblNomeBanco);
-
-            _conexao = new SQLiteConnection(_caminhoBanco, true);
+            _conexao = classModulo.conexaoGeral;
         }
 
         public bool inserirRegistroLocal()
