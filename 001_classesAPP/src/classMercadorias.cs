@@ -292,7 +292,8 @@ namespace classesAPP
                     else if (ordem == ordenacao.ofertas)
                         lstMercadorias = _conexao.Query<classMercadorias>("select tblMercadorias.*,tblCarrinhoCompras.quantidade, tblFavoritos.ID as 'cd_favorito' from tblMercadorias " +
                                                                           " left join tblCarrinhoCompras on tblCarrinhoCompras.cd_mercadoria = tblMercadorias.mercadoria " +
-                                                                          " left join tblFavoritos on tblFavoritos.mercadoria = tblMercadorias.mercadoria");
+                                                                          " left join tblFavoritos on tblFavoritos.mercadoria = tblMercadorias.mercadoria" +
+                                                                          " order by tblMercadorias.cd_regraPrecos, precoPromocao DESC");
                     else if (ordem == ordenacao.secoes)
                         lstMercadorias = _conexao.Query<classMercadorias>("select tblMercadorias.*,tblCarrinhoCompras.quantidade, tblFavoritos.ID as 'cd_favorito' from tblMercadorias " +
                                                                          " left join tblCarrinhoCompras on tblCarrinhoCompras.cd_mercadoria = tblMercadorias.mercadoria " +

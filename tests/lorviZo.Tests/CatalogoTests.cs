@@ -65,14 +65,14 @@ namespace lorviZo.Tests
             using var s = new Sessao();
             string tela = Compra.Catalogo(s);
             Assert.Contains("tocável GridFilial: Lorvizo Centro |", tela);
-            Assert.Equal(new[] { "Banana Prata | R$ 5,99 (KG)", "Feijão Carioca Camil 1kg | R$ 7,49 (Unidade)",
-                "Queijo Mussarela Fatiado | R$ 44,90 (KG)", "Sabão em Pó 1kg | R$ 9,90 (Unidade)" }, Compra.Produtos(tela));
+            Assert.Equal(new[] { "Queijo Mussarela Fatiado | R$ 44,90 (KG)", "Sabão em Pó 1kg | R$ 9,90 (Unidade)",
+                "Feijão Carioca Camil 1kg | R$ 7,49 (Unidade)", "Banana Prata | R$ 5,99 (KG)" }, Compra.Produtos(tela));   // "Ofertas especiais": by price rule, then promotion price, highest first
 
             s.Tocar("Seções");
             s.Linha("Mercearia");
             s.Linha("Alimentos Básicos");
             s.Linha("Grãos");
-            Assert.Equal(new[] { "Arroz Integral Camil 1kg | R$ 7,49 (Unidade)", "Arroz Tipo 1 Tio João 5kg | R$ 21,90 (Unidade)" },
+            Assert.Equal(new[] { "Arroz Tipo 1 Tio João 5kg | R$ 21,90 (Unidade)", "Arroz Integral Camil 1kg | R$ 7,49 (Unidade)" },
                 Compra.Produtos(s.Linha("Arroz")));
 
             tela = s.Tocar("Ofertas");
@@ -86,9 +86,9 @@ namespace lorviZo.Tests
 
             s.Tocar("Fidelidade");
             s.Tocar("imgFavorito #2");
-            Assert.Contains("tocável imgFavorito #4: coracaoCheio.png", s.Tocar("imgFavorito #4"));
+            Assert.Contains("tocável imgFavorito #3: coracaoCheio.png", s.Tocar("imgFavorito #3"));
             tela = s.Tocar("Favoritos");
-            Assert.Equal(new[] { "Feijão Carioca Camil 1kg | R$ 7,49 (Unidade)", "Sabão em Pó 1kg | R$ 9,90 (Unidade)" }, Compra.Produtos(tela));
+            Assert.Equal(new[] { "Sabão em Pó 1kg | R$ 9,90 (Unidade)", "Feijão Carioca Camil 1kg | R$ 7,49 (Unidade)" }, Compra.Produtos(tela));
             Assert.Contains("tocável imgFavorito #2: coracaoCheio.png", tela);
         }
 
@@ -205,18 +205,18 @@ namespace lorviZo.Tests
         {
             using var s = new Sessao();
             Compra.Catalogo(s);
-            s.Tocar("imgFavorito #2");   // the first customer's favourite stays on the phone
+            s.Tocar("imgFavorito #3");   // the first customer's favourite stays on the phone
             s.Executar("gaveta");
             s.Linha("Sair");
             s.NovoCliente("11144477735", "segredo2", "JOAO LIMA");
             s.Entrar("111.444.777-35", "segredo2");
             s.Tocar("Pedido de Compras");
-            s.Tocar("imgFavorito #2");
-            s.Tocar("imgFavorito #2");
+            s.Tocar("imgFavorito #3");
+            s.Tocar("imgFavorito #3");
             string tela = s.Tocar("Fidelidade");
             Assert.Equal(2, Compra.Produtos(tela).Count(p => p.StartsWith("Feijão")));   // one tile per favourite row
-            s.Tocar("stckAddItem #2");
-            Assert.Contains("texto: Carrinho - R$ 7,49", s.Tocar("stckAddItem #2"));
+            s.Tocar("stckAddItem #3");
+            Assert.Contains("texto: Carrinho - R$ 7,49", s.Tocar("stckAddItem #3"));
             tela = s.Tocar("pedidosComprasIconToolBar.png");
             Assert.Contains("tocável: Feijão Carioca Camil 1kg | R$ 7,49 (Unidade)", tela);   // one row, not "#1" and "#2"
             Assert.Contains("texto: Total parcial - R$ 7,49", tela);

@@ -87,7 +87,7 @@ namespace lorviZo.Tests
             Assert.Contains("=== menuView ===", s.Tela());   // empty cart: no reminder
 
             s.Tocar("Pedido de Compras");
-            Assert.Contains("Carrinho - R$ 7,49", s.Tocar("stckAddItem #2"));   // Feijão Carioca
+            Assert.Contains("Carrinho - R$ 7,49", s.Tocar("stckAddItem #3"));   // Feijão Carioca
 
             string tela = s.Reiniciar();
             Assert.Contains("=== popup popUpMensagem ===", tela);
