@@ -17,13 +17,12 @@ namespace classesAPP
         public event EventHandler<classPedidosComprasAppStatusEventArgs> onClassPedidosComprasAppStatusCompleted;
         private SQLiteConnection _conexao;
         /// <summary>
-        /// Each instance opens its own connection to the shared database file. The second argument
-        /// (storeDateTimeAsTicks) is true, so dates are stored as ticks.
+        /// Every instance shares classModulo.conexaoGeral, so materialising many rows opens no
+        /// connection.
         /// </summary>
         public classPedidosComprasAppStatus()
         {
-            string strCaminhoRetorno = DependencyService.Get<interfaceCaminho>(DependencyFetchTarget.GlobalInstance).obterCaminho(classModulo.gblNomeBanco);
-            _conexao = new SQLiteConnection(strCaminhoRetorno, true);
+            _conexao = classModulo.conexaoGeral;
         }
 
         #endregion
