@@ -78,11 +78,12 @@ namespace lorviZo
             }
             catch (Exception)
             {
-                // An error before any page is set is swallowed without an alert.
-                if (Current.MainPage != null)
+                // An error before any page is set falls back to the selection screen before the alert.
+                if (Current.MainPage == null)
                 {
-                    await Current.MainPage.DisplayAlert("error", "error", "ok");
+                    Current.MainPage = new NavigationPage(new format_selection());
                 }
+                await Current.MainPage.DisplayAlert("error", "error", "ok");
             }
         }
         protected override void OnStart()
