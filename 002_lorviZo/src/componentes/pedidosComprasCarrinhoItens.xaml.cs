@@ -103,7 +103,7 @@ namespace lorviZo.componentes
                     decimal PF = classModulo.qtdInitUnd*fci;
                     while (PF <= classModulo.qtdInitUndMax)
                     {
-                        listQtd.Add(PF.ToString());
+                        listQtd.Add(PF.ToString(new CultureInfo("pt-BR").NumberFormat));
                         PF = PF + (classModulo.qtdInitUnd * fci);
                     }
 
