@@ -40,7 +40,10 @@ namespace lorviZo.componentes
 
                 // Kg entries are pt-BR strings such as "0,5". The comma becomes a dot so the
                 // invariant parse reads 0.5 and not 5.
-                _objSugestao.quantidade = Convert.ToDecimal(pckQuantidade.SelectedItem.ToString().Replace(",", "."),CultureInfo.InvariantCulture);
+                if (pckQuantidade.SelectedItem != null)
+                {
+                    _objSugestao.quantidade = Convert.ToDecimal(pckQuantidade.SelectedItem.ToString().Replace(",", "."),CultureInfo.InvariantCulture);
+                }
 
                 return _objSugestao;
             }            
@@ -128,7 +131,7 @@ namespace lorviZo.componentes
                 // The sales multiple is rounded to a whole number and the picker then steps in
                 // that multiple. If qtdInitUnd is 1 and the factor is 6, the items are 6, 12, 18
                 // and so on up to qtdInitUndMax.
-                int fator = Convert.ToInt32(_objSugestao.fatorvendamultiplos.ToString("N0", new CultureInfo("pt-BR").NumberFormat));
+                int fator = Math.Max(1, Convert.ToInt32(_objSugestao.fatorvendamultiplos.ToString("N0", new CultureInfo("pt-BR").NumberFormat)));
 
                 for (decimal i = classModulo.qtdInitUnd * fator; i <= classModulo.qtdInitUndMax; i = i + classModulo.qtdInitUnd * fator)
                 {
