@@ -7,6 +7,12 @@ namespace lorviZo.componentes
     {
         private int _numeroCasasDecimais;
 
+        public int NumeroCasasDecimais
+        {
+            get { return _numeroCasasDecimais; }
+            set { _numeroCasasDecimais = value; }
+        }
+
         /// <summary>
         /// Restoring OldTextValue raises TextChanged again; this flag makes that nested call return
         /// at once.
