@@ -84,6 +84,7 @@ namespace lorviZo.componentes
                         ((Entry)sender).Text = novoValor + e.NewTextValue.Substring(e.NewTextValue.Length - 1);
                     }
 
+                    IsEditing = false;
                     return;
 
                 }
