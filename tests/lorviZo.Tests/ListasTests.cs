@@ -134,6 +134,10 @@ namespace lorviZo.Tests
             string tela = s.Tocar("compartilharMercadorias.png");
             Assert.Contains("=== Compartilhamento (listaCompartilhamentosView) ===", tela);
             Assert.Contains("texto: Lista: Feira", tela);
+            s.Digitar("edtCPF", "39053344705");   // a valid CPF that no customer has
+            s.Tocar("Enviar");
+            Assert.Equal("alerta Quarito: CPF não cadastrado. [OK]", s.Dialogo);
+            s.Responder();
             s.Digitar("edtCPF", "11144477735");
             tela = s.Tocar("Enviar");
             Assert.Contains("[1] JOAO LIMA | 111.444.777-35", tela);

@@ -50,7 +50,10 @@ namespace lorviZo.views
 
 		void ObjListaCompartilhamento_onClassListaCompartilhamentosCompletedDelete(object sender, classesAPP.classListaCompartilhamentos.classListaCompartilhamentosEventArgs e)
 		{
-			edtCPF.Text = string.Empty;
+			if (e.erro)
+				DisplayAlert("Quarito", e.messageError, "OK");
+			else
+				edtCPF.Text = string.Empty;
 
 			listarCompartilhamentos();
 		}
@@ -81,7 +84,10 @@ namespace lorviZo.views
 
 		void ObjListaCompartilhamentos_onClassListaCompartilhamentosCompletedInsert(object sender, classesAPP.classListaCompartilhamentos.classListaCompartilhamentosEventArgs e)
 		{
-			edtCPF.Text = string.Empty;
+			if (e.erro)
+				DisplayAlert("Quarito", e.messageError, "OK");
+			else
+				edtCPF.Text = string.Empty;
 
 			listarCompartilhamentos();
 		}
