@@ -80,9 +80,16 @@ namespace lorviZo.views
             try
             {
                 StackLayout stackCell = (StackLayout)((ViewCell)sender).View;
-                // Captures this cell's image so the next ItemAppearing can assign its photo; this
-                // relies on ViewCell.Appearing firing just before ItemAppearing for the same row.
+                // Captures this cell's image and assigns the photo of the item bound to this cell.
                 imagemSelecionada = ((StackLayout)((StackLayout)stackCell.Children[0]).Children[0]).FindByName<Image>("imgFoto");
+                classMercadorias itemCell = ((ViewCell)sender).BindingContext as classMercadorias;
+                if (imagemSelecionada != null && itemCell != null && itemCell.foto != null && itemCell.foto.Length > 0)
+                {
+                    byte[] fotoCell = itemCell.foto;
+                    imagemSelecionada.Source = ImageSource.FromStream(() => new MemoryStream(fotoCell));
+                }
+                else if (imagemSelecionada != null)
+                { imagemSelecionada.Source = "no_pic.jpg"; }
             }
             catch (Exception)
             {
@@ -111,9 +118,9 @@ namespace lorviZo.views
                             imgSource = ImageSource.FromStream(() => {
                                 return stream;
                             });
-                            // Writes into whichever cell appeared last; if the events interleave
-                            // differently, a photo can land on the wrong row.
-                            imagemSelecionada.Source = imgSource;
+                            // Writes only into the last appeared cell when it is bound to this item.
+                            if (imagemSelecionada != null && imagemSelecionada.BindingContext == objMercadoria)
+                            { imagemSelecionada.Source = imgSource; }
                         }
                     }
                 }
