@@ -588,8 +588,8 @@ namespace lorviZo.views
                 objCliente.senha = entrySenha.Text.Trim();
                 pop.popAtivado = true;
                 PopupNavigation.Instance.PushAsync(pop);
-                // The handler is added to objCliente each time the button is pressed, so after one
-                // failed save a second press runs the handler twice.
+                // The handler is removed before being added, so each press leaves it attached once.
+                objCliente.osClassClientesCompleted -= ObjCliente_osClassClientesCompleted1;
                 objCliente.osClassClientesCompleted += ObjCliente_osClassClientesCompleted1;
                 objCliente.inserirAlterar();
             }
@@ -665,9 +665,8 @@ namespace lorviZo.views
 
         private void EntryTelefone_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // The phone is saved on every keystroke, so the page 5 check passes with any non-empty
-            // text even if the button was never pressed.
-            objCliente.telefone = entryTelefone.Text.Trim().Replace(",", string.Empty);
+            // Any edit clears the saved phone until the button confirms it again.
+            objCliente.telefone = null;
 
             // 14 is the length of the number as the entry formats it.
             if (string.IsNullOrEmpty(e.NewTextValue) == false && e.NewTextValue.Length == 14)
