@@ -196,7 +196,7 @@ namespace lorviZo.views
 			objCliente.municipio = entryMunicipio.Text.Trim();
 			objCliente.estado = pckEstados.estado.Trim();
 			objCliente.bairro = entryBairro.Text.Trim();
-			objCliente.email = entryEmail.Text.Trim().Replace(";","");
+			objCliente.email = entryEmail.Text.Trim().TrimEnd(';');
 			objCliente.senha = entrySenha.Text.Trim();
 			objCliente.cpf = entryCPF.Text.Trim().Replace(",", string.Empty).Replace(".", string.Empty).Replace("-", string.Empty);
 
@@ -246,14 +246,14 @@ namespace lorviZo.views
 				return "Preencher bairro";
 			}
 
-			if (string.IsNullOrEmpty(entryNome.Text.Trim()))
+			if (string.IsNullOrWhiteSpace(entryNome.Text))
 			{
 				return "Preencher nome";
 
 			}
 
 
-			if (string.IsNullOrEmpty(entryTelefone.Text.Trim()))
+			if (string.IsNullOrWhiteSpace(entryTelefone.Text))
 			{
 				return "Preencher telefone";
 
