@@ -115,7 +115,7 @@ namespace lorviZo.views
             else
             {
                 objPedidosCompras.titulo = this.edtTitulo.Text.Trim();
-                objPedidosCompras.observacao = this.edtObservacao.Text.Trim();
+                objPedidosCompras.observacao = (this.edtObservacao.Text ?? "").Trim();
 
                 objPedidosCompras.ID = this._id;
                 objPedidosCompras.cd_cliente = this._numeroClienteLogado;
