@@ -117,6 +117,7 @@ namespace lorviZo.views
             obj.dataFinalRegraPreco = e.dataFinalRegraPreco;
             obj.foto = e.imagem;
             obj.descricao = e.descricao;
+            obj.observacaoPedidosCompras = e.observacao;
             popImagem.objMercadoria = obj;
             // Quantity is converted with pt-BR number rules before the final price is computed.
             decimal quantidade = Convert.ToDecimal(e.quantidade, new CultureInfo("pt-BR").NumberFormat);
