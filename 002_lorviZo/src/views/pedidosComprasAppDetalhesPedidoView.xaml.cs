@@ -193,14 +193,16 @@ namespace lorviZo.views
                             // position 0.
                             source = ImageSource.FromStream(() => stream);
 
-                            imagemSelecionada.Source = source;
+                            if (ReferenceEquals(imagemSelecionada?.BindingContext, dado))
+                                imagemSelecionada.Source = source;
                         }
                     }
                 }
                 else
                 {
                     // An item with no photo shows the placeholder image.
-                    imagemSelecionada.Source = "no_pic.jpg";
+                    if (ReferenceEquals(imagemSelecionada?.BindingContext, dado))
+                        imagemSelecionada.Source = "no_pic.jpg";
                 }
             }
             catch (Exception)
@@ -215,11 +217,13 @@ namespace lorviZo.views
                 var textcell = sender as ViewCell;
                 var grid = textcell.View as Grid;
 
-                // ItemAppearing writes the photo into this field, so the photo Image must remain
+                // The photo is written into this cell's own Image, so the photo Image must remain
                 // the first child of the cell's Grid.
                 imagemSelecionada = (Image)grid.Children[0];
 
                 var a = imagemSelecionada;
+
+                mostrarFoto(a, textcell.BindingContext as classPedidosComprasAppMercadorias);
             }
             catch (Exception)
             {
@@ -227,6 +231,21 @@ namespace lorviZo.views
             }
         }
         #endregion
+
+        private static void mostrarFoto(Image imagem, classPedidosComprasAppMercadorias dado)
+        {
+            if (imagem == null || dado == null) return;
+
+            if (dado.foto == null)
+            {
+                imagem.Source = "no_pic.jpg";
+            }
+            else if (dado.foto.Length > 0)
+            {
+                byte[] bytes = dado.foto;
+                imagem.Source = ImageSource.FromStream(() => new MemoryStream(bytes));
+            }
+        }
 
         private void ToolbarItem_Clicked(object sender, EventArgs e)
         {
