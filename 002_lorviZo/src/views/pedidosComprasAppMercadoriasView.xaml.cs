@@ -16,6 +16,7 @@ namespace lorviZo.views
         private classPedidosComprasApp _objPedidosComprasApp;
         private bool _backButtonPressed;
         private List<classPedidosComprasAppMercadorias> _lstPedidosComprasAppMercadorias;
+        private classPedidosComprasAppMercadorias _itemExcluirAposSalvar;
 
         public pedidosComprasAppMercadoriasView(classPedidosComprasApp objPedidosComprasApp)
         {
@@ -101,6 +102,12 @@ namespace lorviZo.views
             {
                 this.DisplayAlert("Quarito", "starTwo erro: " + e.messageError, "OK");
             }
+            else if (_itemExcluirAposSalvar != null)
+            {
+                classPedidosComprasAppMercadorias item = _itemExcluirAposSalvar;
+                _itemExcluirAposSalvar = null;
+                item.excluir();
+            }
             else
             {
                 // Only a back press pops after saving; leaving by other routes just saves. On
@@ -162,9 +169,17 @@ namespace lorviZo.views
                 // reload afterward rebuilds all rows.
                 obj.HabilitarActDelete = true;
                 // The handler is attached to the item itself, and the whole list is reloaded once
-                // the delete finishes, whatever the outcome.
+                // the delete finishes, whatever the outcome. Pending quantity edits are saved first.
                 e.onClassPedidosComprasAppMercadoriasCompleted += E_onClassPedidosComprasAppMercadoriasCompleted;
-                e.excluir();
+                if (_qtdAlterada)
+                {
+                    _itemExcluirAposSalvar = e;
+                    alterarQuantidades();
+                }
+                else
+                {
+                    e.excluir();
+                }
             }
             else
             {
