@@ -109,9 +109,9 @@ namespace lorviZo.views
 
             _objClienteCartaoSelecionado = classClientesCartoes;
 
-            // Takes the last four characters by position 12, so it assumes a number of at least 16
-            // characters; a shorter one throws ArgumentOutOfRangeException.
-            lblNumero.Text = "XXXX XXXX XXXX " + classClientesCartoes.numeroCartao.Substring(12, 4);
+            // Takes the last four characters counted from the end, so it assumes a number of at
+            // least 4 characters; a shorter one throws ArgumentOutOfRangeException.
+            lblNumero.Text = "XXXX XXXX XXXX " + classClientesCartoes.numeroCartao.Substring(classClientesCartoes.numeroCartao.Length - 4, 4);
 
             // Capitalizes the first letter and lowercases the rest; a one-character name is just
             // uppercased, and an empty one takes this branch too.
