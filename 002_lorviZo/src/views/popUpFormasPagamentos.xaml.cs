@@ -114,6 +114,7 @@ namespace lorviZo.views
         private void BtnPagar_Clicked(object sender, EventArgs e)
         {
             classFormasPagamentosApp objFormasPagamentosApp = (classFormasPagamentosApp)pckFormaPagamento.SelectedItem;
+            if (objFormasPagamentosApp == null) return;
             /*Pegar o valor do troco para o cliente dentro do setBinding da ViewModel FormasDePagamentosModel*/
             objFormasPagamentosApp.trocoPara = ((FormasDePagamentosModel)BindingContext).Money;
             // Only cash needs an amount that covers the purchase total. An amount equal to the
