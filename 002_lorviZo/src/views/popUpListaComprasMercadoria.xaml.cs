@@ -118,8 +118,10 @@ namespace lorviZo.views
             // shown.
             onPopUpListaMercadoriaCompleted(this, _objListaMercadorias);
             // Clearing runs before closing, so the entry texts are reset and the TextChanged
-            // handlers recalculate the total to zero.
+            // handlers recalculate the total to zero; the item's saved total is put back after.
+            decimal totalSalvo = _objListaMercadorias.valorTotal;
             LimparFormulario();
+            _objListaMercadorias.valorTotal = totalSalvo;
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
             _duploClick = false;
         }
@@ -247,17 +249,16 @@ namespace lorviZo.views
         #region funcoes
 
         /// <summary>
-        /// Parses text as invariant decimal: the first comma becomes the point, and only the digits
-        /// after the last comma are kept. Example: "1,5" gives 1.5; "1,234,5" gives 1.5, because
-        /// the middle group is dropped. A leading "0" is added so ",5" parses as 0.5.
+        /// Parses text as invariant decimal: the last comma becomes the point, and points or commas
+        /// before it are dropped as group separators. Example: "1,5" gives 1.5; "1.234,5" and
+        /// "1,234,5" give 1234.5. A leading "0" is added so ",5" parses as 0.5.
         /// </summary>
         private decimal ConvertStringParaDecimal(string quantidadePedido)
         {
             if (quantidadePedido.Contains(","))
             {
                 string valorstr = quantidadePedido;
-                int pos = valorstr.IndexOf(",");
-                string preCasa = valorstr.Substring(0, pos);
+                string preCasa = valorstr.Substring(0, valorstr.LastIndexOf(",")).Replace(".", "").Replace(",", "");
                 int ultcaractere = valorstr.LastIndexOf(",");
                 string posCasa = valorstr.Substring(ultcaractere + 1, valorstr.Length - ultcaractere - 1);
                 string strValor = preCasa + "." + posCasa;
