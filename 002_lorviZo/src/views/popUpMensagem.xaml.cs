@@ -45,9 +45,9 @@ namespace lorviZo.views
 
             PopupNavigation.Instance.PopAsync(true);
 
-            // Returning true marks the background tap as handled here, because this method already
-            // pops the page.
-            return true;
+            // Returning false keeps the base class from popping the page again, because this method
+            // already pops the page.
+            return false;
         }
 
         private void BtnCheckOut_Clicked(object sender, EventArgs e)
