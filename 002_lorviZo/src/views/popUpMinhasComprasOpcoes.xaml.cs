@@ -72,7 +72,7 @@ namespace lorviZo.views
             // the popup is already closed.
             _lctPopAtivado = false;
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
-            return true;
+            return false;
         }
 
 
@@ -240,6 +240,14 @@ namespace lorviZo.views
                 }
                 else
                 {
+                    if (popAtivado)
+                    {
+                        _lctPopAtivado = false;
+                        Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync(true);
+                    }
+
+                    onCopyCompleted?.Invoke(this, null);
+
                     DisplayAlert("Quarito", $"A mudança da filial fez com que seu carrinho de compras fosse esvaziado. Existem diferenças de produtos entre as filiais!", "OK");
                 }
 
