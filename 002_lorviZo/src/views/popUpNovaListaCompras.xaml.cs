@@ -60,7 +60,7 @@ namespace lorviZo.views
 
         private void BtnNovaMercadoria_Clicked(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(edtTitulo.Text))
+            if (string.IsNullOrEmpty(edtTitulo.Text) || pckFiliais.SelectedIndex < 0)
                 return;
 
             // The spinner replaces the save button until the completion callback restores it, so
