@@ -85,7 +85,7 @@ namespace lorviZo.views
                     if (lastChar == "," || lastChar == ".") //i.e. invalid characters
                     {
                         var entry = (starEntryColor)sender;
-                        entry.Text = e.OldTextValue.Replace(",", "").Replace(".", "");
+                        entry.Text = (e.OldTextValue ?? string.Empty).Replace(",", "").Replace(".", "");
                         evitaLoopCEP = false; // para evitar loop pois fostou a funcao ser chamada de novo, pois trocamos o valor atribuido anteriormente
                     }
                 }
@@ -223,7 +223,7 @@ namespace lorviZo.views
                 pckMunicipio.SelectedItem = e.objlstValoresEntregasAPPMunicipios.FirstOrDefault(x => x.Municipio.ToLower() == entryMunicipio.Text.ToLower());
                 pckMunicipio.IsEnabled = true;
 
-                classValoresEntregasAPPMunicipios objEntregasAPPMunicipios = e.objlstValoresEntregasAPPMunicipios.FirstOrDefault(x => classModulo.RemoveAcentos(x.Municipio) == classModulo.RemoveAcentos(entryMunicipio.Text.ToLower()));
+                classValoresEntregasAPPMunicipios objEntregasAPPMunicipios = e.objlstValoresEntregasAPPMunicipios.FirstOrDefault(x => classModulo.RemoveAcentos(x.Municipio.ToLower()) == classModulo.RemoveAcentos(entryMunicipio.Text.ToLower()));
                 // Districts come from the city matched after accent removal. The district is then
                 // preselected the same way, ignoring case and accents.
                 pckBairro.ItemsSource = objEntregasAPPMunicipios.Bairros;
@@ -309,6 +309,9 @@ namespace lorviZo.views
                 return false;
 
             if (carregandoDados) // Evitar que no meio da consulta do CEP, clique em Salvar
+                return false;
+
+            if (_objFilial.utilizaCadastroMunicipioEntrega && (pckBairro.SelectedItem == null || pckMunicipio.SelectedItem == null))
                 return false;
 
             return true;
@@ -439,6 +442,9 @@ namespace lorviZo.views
         private void pckMunicipio_SelectedIndexChanged(object sender, EventArgs e)
         {
             classValoresEntregasAPPMunicipios objMunicipio = (classValoresEntregasAPPMunicipios)((Picker)sender).SelectedItem;
+
+            if (objMunicipio == null)
+                return;
 
             pckBairro.ItemsSource = objMunicipio.Bairros;
             pckBairro.SelectedIndex = 0;
