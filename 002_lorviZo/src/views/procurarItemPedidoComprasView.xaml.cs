@@ -155,6 +155,7 @@ namespace lorviZo.views {
 						// insert completion handler.
 						classModulo.gblWaiting = true;
 						alteracao = true;
+						objComponente.alteracao = false;
 						classPedidosComprasAppMercadorias objPedidosComprasAppMercadorias = new classPedidosComprasAppMercadorias();
 						objPedidosComprasAppMercadorias.ID = 0;
 						objPedidosComprasAppMercadorias.quantidade = objComponente.quantidade;
