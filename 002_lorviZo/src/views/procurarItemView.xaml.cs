@@ -176,16 +176,24 @@ namespace lorviZo.views
             precoPromo = (Label)stackPrecoPromocao.Children[1];
             precoFidelidadeDesc = (Label)stackPrecoFidelidade.Children[0];
             precoFidelidade = (Label)stackPrecoFidelidade.Children[1];
+            var item = ((ViewCell)sender).BindingContext as classMercadorias;
+            if (item != null)
+                estilizarCelula(item);
           
         }
 
         /// <summary>
-        /// Styles whichever cell ViewCell_Appearing cached last, so it relies on that event firing
-        /// for the same cell just before this one.
+        /// Styling is done from ViewCell_Appearing, using the cell's own item.
         /// </summary>
         private void lstProcura_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
-            var item = (classMercadorias)e.Item;
+        }
+
+        /// <summary>
+        /// Styles the cell that ViewCell_Appearing has just cached, for the given item.
+        /// </summary>
+        private void estilizarCelula(classMercadorias item)
+        {
 
             // Zero means no price of that kind. With neither a promotion nor a loyalty price, only
             // the normal price is shown.
