@@ -15,6 +15,7 @@ namespace lorviZo.views
         private popUpOtimizadaView pop = new popUpOtimizadaView();
         private Image img;
         private Label preco;
+        private List<ViewCell> celulas = new List<ViewCell>();
       
         public scanMercadoriasView(List<classMercadorias> lstMercadorias)
         {
@@ -48,6 +49,14 @@ namespace lorviZo.views
         private void listMercadorias_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             var mer = (classMercadorias)e.Item;
+            ViewCell celula = celulas.Find(c => c.BindingContext == mer);
+            if (celula == null)
+            {
+                return;
+            }
+            StackLayout mercadoriaCelula = (StackLayout)celula.View;
+            img = (Image)mercadoriaCelula.Children[0];
+            preco = (Label)((StackLayout)mercadoriaCelula.Children[1]).Children[1];
 
             try
             {
@@ -95,13 +104,18 @@ namespace lorviZo.views
         }
 
         /// <summary>
-        /// Caches the current cell's Image and price Label so listMercadorias_ItemAppearing can
-        /// write to them; relies on the template layout: child 0 of the outer StackLayout is the
+        /// Caches the current cell's Image and price Label and registers the cell so
+        /// listMercadorias_ItemAppearing can find the controls of the row bound to its item;
+        /// relies on the template layout: child 0 of the outer StackLayout is the
         /// Image, child 1 of the inner StackLayout is the price Label.
         /// </summary>
         private void ViewCell_Appearing(object sender, EventArgs e)
         {
             
+            if (!celulas.Contains((ViewCell)sender))
+            {
+                celulas.Add((ViewCell)sender);
+            }
             StackLayout mercadoria = (StackLayout)((ViewCell)sender).View;
             img = (Image)mercadoria.Children[0];           
             StackLayout valores = (StackLayout)mercadoria.Children[1];
