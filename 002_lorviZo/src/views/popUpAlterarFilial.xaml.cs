@@ -40,7 +40,7 @@ namespace lorviZo.views
         protected override bool OnBackgroundClicked()
         {
             PopupNavigation.Instance.PopAsync(true);
-            return true;
+            return false;
         }
 
         private void ListFiliais_ItemSelected(object sender, SelectedItemChangedEventArgs e)

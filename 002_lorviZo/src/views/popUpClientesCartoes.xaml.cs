@@ -68,7 +68,7 @@ namespace lorviZo.views
                 return false;
             _lctPopAtivado = false;
             PopupNavigation.Instance.PopAsync();
-            return true;
+            return false;
         }
     }
 }

@@ -80,7 +80,7 @@ namespace lorviZo.views
 
             PopupNavigation.Instance.PopAsync();
 
-            return true;
+            return false;
 
         }
 

@@ -108,7 +108,7 @@ namespace lorviZo.views
             //Abaixo o comando padrão.
             _lctPopAtivado = false;
             PopupNavigation.Instance.PopAsync(true);
-            return true;
+            return false;
         }
 
         private void BtnPagar_Clicked(object sender, EventArgs e)

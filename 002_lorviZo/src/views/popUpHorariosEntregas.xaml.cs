@@ -69,7 +69,7 @@ namespace lorviZo.views {
 			}
 			_lctPopAtivado = false;
 			Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync ();
-			return true;
+			return false;
 		}
 
 

@@ -115,7 +115,7 @@ namespace lorviZo.views
             _lctPopAtivado = false;
             edtTitulo.Text = null;
             PopupNavigation.Instance.PopAsync(true);
-            return true;
+            return false;
         }
 
     }

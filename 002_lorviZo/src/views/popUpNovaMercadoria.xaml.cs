@@ -33,7 +33,7 @@ namespace lorviZo.views
         {
             popAtivado = false;
             PopupNavigation.Instance.PopAsync();
-            return true;
+            return false;
         }
 
         private void BtnNovaMercadoria_Clicked(object sender, EventArgs e)

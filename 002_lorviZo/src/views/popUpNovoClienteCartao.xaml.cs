@@ -55,7 +55,7 @@ namespace lorviZo.views
             this.entryCodigoSeguranca.Text = string.Empty;
             this.pckValidades.SelectedIndex = 0;
 
-            return true;
+            return false;
         }
 
         private void Button_Clicked(object sender, EventArgs e)

@@ -124,7 +124,7 @@ namespace lorviZo.views
                 _lctPopAtivado = false;
                 PopupNavigation.Instance.PopAsync(true);
 
-                return true;
+                return false;
             }
 
             return false; // Like opting out of the default behaviour

@@ -39,7 +39,7 @@ namespace lorviZo.views
             // Sets the field directly, skipping the setter's view reset.
             _lctPopAtivado = false;
             PopupNavigation.Instance.PopAsync();
-            return true;
+            return false;
         }
 
         async void TapGestureRecognizer_Tapped(object sender, EventArgs e)

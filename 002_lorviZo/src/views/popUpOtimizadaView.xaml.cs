@@ -121,7 +121,7 @@ namespace lorviZo.views
 
         /// <summary>
         /// Saves the typed note for the current product, clears the state, closes the pop-up, and
-        /// returns true so a background tap is treated as handled.
+        /// returns false so a background tap does not close it a second time.
         /// </summary>
         public bool EncerraPopUp()
         {
@@ -136,7 +136,7 @@ namespace lorviZo.views
             _valor = null;
             _lctPopAtivado = false;
             PopupNavigation.Instance.PopAsync();
-            return true;
+            return false;
         }
 
         protected string ObterObservacao(int codigo)

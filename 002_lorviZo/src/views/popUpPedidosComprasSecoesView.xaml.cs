@@ -203,7 +203,7 @@ namespace lorviZo.views {
         protected override bool OnBackgroundClicked() {
             this.fecharPop();
 
-            return true;
+            return false;
         }
 
         /// <summary>

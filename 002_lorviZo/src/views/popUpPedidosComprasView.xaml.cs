@@ -67,7 +67,7 @@ namespace lorviZo.views
             _lctPopAtivado = false;
             PopupNavigation.Instance.PopAsync(true);
             
-            return true;
+            return false;
         }
         
         public popUpPedidosComprasView()

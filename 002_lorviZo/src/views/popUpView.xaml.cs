@@ -21,7 +21,7 @@ namespace lorviZo.views
         {
             _lctPopAtivado = false;
             PopupNavigation.Instance.PopAsync();
-            return true;
+            return false;
         }
 
         public bool popAtivado
