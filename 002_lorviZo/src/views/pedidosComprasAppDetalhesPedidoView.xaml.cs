@@ -221,9 +221,7 @@ namespace lorviZo.views
                 // the first child of the cell's Grid.
                 imagemSelecionada = (Image)grid.Children[0];
 
-                var a = imagemSelecionada;
-
-                mostrarFoto(a, textcell.BindingContext as classPedidosComprasAppMercadorias);
+                mostrarFoto(imagemSelecionada, textcell.BindingContext as classPedidosComprasAppMercadorias);
             }
             catch (Exception)
             {

@@ -36,9 +36,8 @@ namespace lorviZo.views
         private void iniciarItens()
         {
             lstView.ItemsSource = _objFechamento.lstCarrinhoCompras;
-            string teste = _objFechamento.horarioEntrega;
             // A null horarioEntrega throws here, and nothing in this constructor catches it.
-            this.lblHorario.Text = teste.Trim();
+            this.lblHorario.Text = _objFechamento.horarioEntrega.Trim();
 
         }
 
@@ -75,7 +74,6 @@ namespace lorviZo.views
             {
                 //definir endereco e valor
                 classesAPP.classClientesEnderecoEntregas objEntrega = _objFechamento.objEnderecoEntregas;
-                string teste = _objFechamento.horarioEntrega;
 
                 classesAPP.classCarrinhoCompras objCarrinho = new classesAPP.classCarrinhoCompras();
                 List<classesAPP.classCarrinhoCompras> lstCarrinho = new List<classesAPP.classCarrinhoCompras>();
