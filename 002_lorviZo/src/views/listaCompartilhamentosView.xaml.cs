@@ -24,12 +24,12 @@ namespace lorviZo.views
 		{
 
 			classesAPP.classListaCompartilhamentos obj = new classesAPP.classListaCompartilhamentos();
-			obj.onClassListaCompartilhamentosCompleted += ObjListaCOmpartilhamentos_onClassListaCompartilhamentosCompleted;
+			obj.onClassListaCompartilhamentosCompleted += ObjListaCompartilhamentos_onClassListaCompartilhamentosCompleted;
 			obj.listar(_objListaCompras.ID);
 		}
 
 
-		void ObjListaCOmpartilhamentos_onClassListaCompartilhamentosCompleted(object sender, classesAPP.classListaCompartilhamentos.classListaCompartilhamentosEventArgs e)
+		void ObjListaCompartilhamentos_onClassListaCompartilhamentosCompleted(object sender, classesAPP.classListaCompartilhamentos.classListaCompartilhamentosEventArgs e)
 		{
 			// Every reload ends here, including after insert and delete, so this is the one place
 			// that hides the spinner and re-enables the button, even on error.

@@ -330,9 +330,9 @@ namespace lorviZo.views
                 // handler; popAtivado tracks it so back and the handler close it only once.
                 PopupNavigation.Instance.PushAsync(pop);
                 // instanciar a classe de cliente para poder consultar se o cliente já possui cadastro.
-                var teste = new classClientes();
-                teste.osClassClientesCompleted += ObjCliente_osClassClientesCompleted;
-                teste.obterClientePorCPF(entryCPF.Text.Trim().Replace("-", String.Empty).Replace(".", ""), classModulo.gblOneSignalPlayerID);
+                var objConsultaCliente = new classClientes();
+                objConsultaCliente.osClassClientesCompleted += ObjCliente_osClassClientesCompleted;
+                objConsultaCliente.obterClientePorCPF(entryCPF.Text.Trim().Replace("-", String.Empty).Replace(".", ""), classModulo.gblOneSignalPlayerID);
             }
             else
             {
@@ -396,13 +396,13 @@ namespace lorviZo.views
             PopupNavigation.Instance.PushAsync(pop);
             pop.popAtivado = true;
 
-            var teste = new classEndereco();
-            teste.onGetEnderecoCompleted += ObjEndereco_onGetEnderecoCompleted;
+            var objConsultaEndereco = new classEndereco();
+            objConsultaEndereco.onGetEnderecoCompleted += ObjEndereco_onGetEnderecoCompleted;
             // Commas, dashes and dots are removed before the lookup; the same cleaning is done on
             // line 445 before saving.
             var cep = entryCEP.Text.Replace(",", String.Empty).Replace("-", String.Empty).Replace(".",string.Empty);
 
-            teste.getEndereco(cep);
+            objConsultaEndereco.getEndereco(cep);
 
             // Old fields are cleared at once so no earlier address stays shown while the lookup
             // runs; the handler fills them again on success.
@@ -681,9 +681,9 @@ namespace lorviZo.views
 
         private void BtnSucesso_Clicked(object sender, EventArgs e)
         {
-            var teste = new classClientes();
-            teste.osClassClientesCompleted += ObjCliente_osClassClientesCompleted2;
-            teste.obterClientePorCPF(objCliente.cpf, classModulo.gblOneSignalPlayerID);
+            var objConsultaCliente = new classClientes();
+            objConsultaCliente.osClassClientesCompleted += ObjCliente_osClassClientesCompleted2;
+            objConsultaCliente.obterClientePorCPF(objCliente.cpf, classModulo.gblOneSignalPlayerID);
             pop.popAtivado = true;
             PopupNavigation.Instance.PushAsync(pop);
         }

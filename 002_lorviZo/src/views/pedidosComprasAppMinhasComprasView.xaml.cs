@@ -35,10 +35,10 @@ namespace lorviZo.views
 
             if (existe)
             {
-                var onjCarrinhoView = new pedidosComprasAppCarrinhoView();
-                onjCarrinhoView.onBackToPageCompleted += ObjCarrinhoView_onBackToPageCompleted;
-                onjCarrinhoView.onCheckOutCompleted += ObjCarrinhoView_onCheckOutCompleted;
-                await Navigation.PushModalAsync(onjCarrinhoView);
+                var objCarrinhoView = new pedidosComprasAppCarrinhoView();
+                objCarrinhoView.onBackToPageCompleted += ObjCarrinhoView_onBackToPageCompleted;
+                objCarrinhoView.onCheckOutCompleted += ObjCarrinhoView_onCheckOutCompleted;
+                await Navigation.PushModalAsync(objCarrinhoView);
             }
             else
             {

@@ -347,12 +347,12 @@ namespace lorviZo.views
                     obj.obter();
                     stckMercadorias.Children.Clear();
                     habilitarInteracoes(false);
-                    classesAPP.classCarrinhoCompras obj3 = new classesAPP.classCarrinhoCompras();
+                    classesAPP.classCarrinhoCompras objCarrinho = new classesAPP.classCarrinhoCompras();
                     List<classesAPP.classCarrinhoCompras> lstCarrinho = new List<classesAPP.classCarrinhoCompras>();
 
                     string codigosProdutos = string.Empty;
 
-                    obj3.listarRegistrosLocal(ref lstCarrinho);
+                    objCarrinho.listarRegistrosLocal(ref lstCarrinho);
                     foreach (classesAPP.classCarrinhoCompras item in lstCarrinho)
                     {
                         // Builds a list of product codes with a leading comma, for example
@@ -374,49 +374,49 @@ namespace lorviZo.views
         private async void ObjMercadoria_onClassMercadoriasCompleted2(object sender, classesAPP.classMercadorias.classMercadoriasEventArgs e)
         {
 
-            classesAPP.classCarrinhoCompras obj3 = new classesAPP.classCarrinhoCompras();
+            classesAPP.classCarrinhoCompras objCarrinho = new classesAPP.classCarrinhoCompras();
             List<classesAPP.classCarrinhoCompras> lstInsert = new List<classesAPP.classCarrinhoCompras>();
             // The old cart is read before it is deleted, so the quantities can be reapplied.
             // Products missing at the new branch are simply not reinserted.
-            obj3.listarRegistrosLocal(ref lstInsert);
+            objCarrinho.listarRegistrosLocal(ref lstInsert);
             // The local cart is emptied before the error check, so a failed request leaves the
             // cart empty.
-            obj3.deleteCarrinhoLocal();
+            objCarrinho.deleteCarrinhoLocal();
             if(!e.erro)
             {
                 if(e.lstClassMercadoria.Count>0)
                 {
                     foreach (classesAPP.classMercadorias item in e.lstClassMercadoria)
                     {
-                        obj3.descricao = item.descricao;                    
-                        obj3.cd_mercadoria = item.mercadoria;
+                        objCarrinho.descricao = item.descricao;                    
+                        objCarrinho.cd_mercadoria = item.mercadoria;
                         // Looks up the quantity previously held in the cart for the same product
                         // code. If the branch returns a product that was not in the saved cart,
                         // Find returns null and this line throws.
-                        obj3.quantidade = lstInsert.Find(o => o.cd_mercadoria == item.mercadoria).quantidade;                      
-						obj3.imagem = item.foto ;
+                        objCarrinho.quantidade = lstInsert.Find(o => o.cd_mercadoria == item.mercadoria).quantidade;                      
+						objCarrinho.imagem = item.foto ;
                         // The price is recomputed with the new branch's pricing data for the saved
                         // quantity. The price-rule fields below are copied so the cart reflects
                         // the new branch.
-                        obj3.valor = classesAPP.classModulo.precoFinalMercadoria(item, obj3.quantidade);
-						obj3.UC = item.uc;
+                        objCarrinho.valor = classesAPP.classModulo.precoFinalMercadoria(item, objCarrinho.quantidade);
+						objCarrinho.UC = item.uc;
                       
-                        obj3.cd_regraPrecos = item.cd_regraPrecos;
-                        obj3.descricaoRegraPreco = item.descricaoRegraPreco;
-                        obj3.quantidadeRegraPreco = item.quantidadeRegraPreco;
-                        obj3.precoRegraPreco = item.precoRegraPreco;
-                        obj3.quantidade2RegraPreco = item.quantidade2RegraPreco;
-                        obj3.preco2RegraPreco = item.preco2RegraPreco;
-                        obj3.quantidade3RegraPreco = item.quantidade3RegraPreco;
-                        obj3.preco3RegraPreco = item.preco3RegraPreco;
-                        obj3.dataInicialRegraPreco = item.dataInicialRegraPreco;
-                        obj3.dataFinalRegraPreco = item.dataFinalRegraPreco;
-                        obj3.valorRegraPreco = item.valorRegraPreco;
-                        obj3.codigoProdutoRegraPreco = item.codigoProdutoRegraPreco;
-                        obj3.precoNormal = item.precoNormal;
-                        obj3.precoPromocao = item.precoPromocao;
-                        obj3.observacao = item.observacaoPedidosCompras;
-                        obj3.inserirRegistroLocal();
+                        objCarrinho.cd_regraPrecos = item.cd_regraPrecos;
+                        objCarrinho.descricaoRegraPreco = item.descricaoRegraPreco;
+                        objCarrinho.quantidadeRegraPreco = item.quantidadeRegraPreco;
+                        objCarrinho.precoRegraPreco = item.precoRegraPreco;
+                        objCarrinho.quantidade2RegraPreco = item.quantidade2RegraPreco;
+                        objCarrinho.preco2RegraPreco = item.preco2RegraPreco;
+                        objCarrinho.quantidade3RegraPreco = item.quantidade3RegraPreco;
+                        objCarrinho.preco3RegraPreco = item.preco3RegraPreco;
+                        objCarrinho.dataInicialRegraPreco = item.dataInicialRegraPreco;
+                        objCarrinho.dataFinalRegraPreco = item.dataFinalRegraPreco;
+                        objCarrinho.valorRegraPreco = item.valorRegraPreco;
+                        objCarrinho.codigoProdutoRegraPreco = item.codigoProdutoRegraPreco;
+                        objCarrinho.precoNormal = item.precoNormal;
+                        objCarrinho.precoPromocao = item.precoPromocao;
+                        objCarrinho.observacao = item.observacaoPedidosCompras;
+                        objCarrinho.inserirRegistroLocal();
 
                     }
                 }

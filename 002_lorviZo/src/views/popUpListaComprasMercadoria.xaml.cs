@@ -84,10 +84,10 @@ namespace lorviZo.views
             {
                 if (PckUnidades.SelectedIndex == 0)
                 {
-                    string a = entryQuantidadeProduto.Text.Replace('.', ',');
+                    string quantidadeDigitada = entryQuantidadeProduto.Text.Replace('.', ',');
                     // Takes only the part from the first comma on, prefixed with "0", so "3,00"
                     // gives 0,00 and passes, while "3,5" gives 0,5 and is rejected for unit items.
-                    string v = "0" + a.Substring(a.IndexOf(','));
+                    string v = "0" + quantidadeDigitada.Substring(quantidadeDigitada.IndexOf(','));
                     decimal decimalvalor = System.Convert.ToDecimal(v);
                     if (decimalvalor > 0)
                     {

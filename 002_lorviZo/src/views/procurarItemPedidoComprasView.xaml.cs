@@ -139,13 +139,13 @@ namespace lorviZo.views {
 
 			List<classPedidosComprasAppMercadorias> lstClassPedidosComprasAppMercadorias = new List<classPedidosComprasAppMercadorias>();
 
-			foreach (var progressoObra in stackMercadorias.Children)
+			foreach (var children in stackMercadorias.Children)
 			{
 				// Only product rows carry quantities. The separator boxes added between them are
 				// skipped.
-				if (progressoObra.GetType() == typeof(pedidosComprasMercadoriasProcurar))
+				if (children.GetType() == typeof(pedidosComprasMercadoriasProcurar))
 				{
-					var objComponente = (pedidosComprasMercadoriasProcurar)progressoObra;
+					var objComponente = (pedidosComprasMercadoriasProcurar)children;
 
 
 
