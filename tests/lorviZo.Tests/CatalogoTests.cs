@@ -56,7 +56,7 @@ namespace lorviZo.Tests
             Regex.Matches(tela, @"tocável stckItem(?: #\d+)?: (?:Oferta especial! \| )?(.*)").Select(m => m.Groups[1].Value.Trim()).ToArray();
     }
 
-    // Catalogue and cart jobs (issue 9).
+    // Catalogue and cart jobs.
     public class CatalogoTests
     {
         [Fact]

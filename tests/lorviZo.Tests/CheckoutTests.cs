@@ -4,7 +4,7 @@ using Xunit;
 
 namespace lorviZo.Tests
 {
-    // Checkout jobs (issue 10): store pickup and home delivery, to a finalized order.
+    // Checkout jobs: store pickup and home delivery, to a finalized order.
     public class CheckoutTests
     {
         /// <summary>The orders the server holds for the customer (funcao 37; the only customer is number 1).</summary>

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace lorviZo.Tests
 {
-    // Account jobs (issue 7): log in, recover password, sign up, my data, log out. The start is in InicioTests.
+    // Account jobs: log in, recover password, sign up, my data, log out. The start is in InicioTests.
     public class ContaTests
     {
         const string Cpf = "529.982.247-25";

@@ -1,4 +1,4 @@
-// Menu, loyalty, chat and product look-up jobs (issue 8), each from the start after a login.
+// Menu, loyalty, chat and product look-up jobs, each from the start after a login.
 using System;
 using System.Buffers.Binary;
 using System.IO;

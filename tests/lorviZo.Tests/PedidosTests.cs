@@ -5,7 +5,7 @@ using Xunit;
 
 namespace lorviZo.Tests
 {
-    // Orders jobs (issue 11): my orders and details, copy an order to the cart, cancel, substitutes.
+    // Orders jobs: my orders and details, copy an order to the cart, cancel, substitutes.
     public class PedidosTests
     {
         /// <summary>
