@@ -48,12 +48,12 @@ namespace lorviZo.componentes
             }
 
             // Status codes other than 1 and 2 keep the colour from the style.
-            if (_objPedidoComprasAppMercadoria.cd_status == 1)
+            if (_objPedidoComprasAppMercadoria.cd_status == (int)classPedidosComprasAppMercadorias.enumStatusMercadorias.pendenteSeparacao)
             {
                 lblStatus.TextColor = Color.FromHex("#3366ff");
             }
 
-            if (_objPedidoComprasAppMercadoria.cd_status == 2)
+            if (_objPedidoComprasAppMercadoria.cd_status == (int)classPedidosComprasAppMercadorias.enumStatusMercadorias.separado)
             {
                 lblStatus.TextColor = Color.FromHex("#ff9900");
             }

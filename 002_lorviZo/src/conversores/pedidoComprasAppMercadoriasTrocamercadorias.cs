@@ -20,7 +20,7 @@ namespace lorviZo.conversores
             if (produto != null)
             {
                 // Yields the strings "true" or "false", not booleans.
-                if (produto.cd_status == 3)
+                if (produto.cd_status == (int)classPedidosComprasAppMercadorias.enumStatusMercadorias.aguardandoTrocaCliente)
                     return "true";
                 else
                     return "false";

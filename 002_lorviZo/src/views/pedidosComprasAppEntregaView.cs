@@ -138,10 +138,10 @@ namespace lorviZo.views
             lblTipoPagamento.Text = objFormasPagamentosApp.descricao;
             // Payment type 6 is the one that carries a change amount, so only it shows the two
             // change labels.
-            lblTrocoPara.IsVisible = (objFormasPagamentosApp.cd_TiposFormasPagPDV == 6);
-            lblTextoTrocoPara.IsVisible = (objFormasPagamentosApp.cd_TiposFormasPagPDV == 6);
+            lblTrocoPara.IsVisible = (objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro);
+            lblTextoTrocoPara.IsVisible = (objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro);
 
-            if (objFormasPagamentosApp.cd_TiposFormasPagPDV == 6)
+            if (objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro)
             {
                 lblTrocoPara.Text = "R$ " + (objFormasPagamentosApp.trocoPara - popFormasPagamentos.valorCompra).ToString("N2", new CultureInfo("pt-BR").NumberFormat);
             }

@@ -133,10 +133,10 @@ namespace lorviZo.views
 
             // Payment type code 6 is the only one that shows the change fields; any other type
             // hides them and shows zero change.
-            lblTrocoPara.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == 6 ? true : false;
-            lblTextoTrocoPara.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == 6 ? true : false;
+            lblTrocoPara.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classesAPP.classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro;
+            lblTextoTrocoPara.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classesAPP.classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro;
 
-            if (objFormasPagamentosApp.cd_TiposFormasPagPDV == 6)
+            if (objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classesAPP.classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro)
             {
                 lblTrocoPara.Text = "R$ " +
                     (objFormasPagamentosApp.trocoPara - popFormasPagamentos.valorCompra).ToString("N2",

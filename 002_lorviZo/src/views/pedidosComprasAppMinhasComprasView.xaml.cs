@@ -181,7 +181,7 @@ namespace lorviZo.views
 
             // Orders with status 5 never open the details page, although the details view is still
             // constructed for them.
-            if ((e.SelectedItem as classPedidosComprasApp).cd_status != 5)
+            if ((e.SelectedItem as classPedidosComprasApp).cd_status != (int)classPedidosComprasApp.enumStatusPedido.Cancelado)
             {
         		 Navigation.PushAsync(objDetalhesPedido);
             }

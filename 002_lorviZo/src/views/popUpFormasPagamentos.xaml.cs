@@ -82,7 +82,7 @@ namespace lorviZo.views
 
             // Type 6 is the cash option, preselected here. If the list has no type 6, FindIndex
             // gives -1, which leaves nothing selected, and the change handler ignores -1.
-            pckFormaPagamento.SelectedIndex = _lstFormasPagamentos.FindIndex(x => x.cd_TiposFormasPagPDV == 6);
+            pckFormaPagamento.SelectedIndex = _lstFormasPagamentos.FindIndex(x => x.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro);
         }
 
         private void pckFormaPagamento_SelectedIndexChanged(object sender, EventArgs e)
@@ -96,8 +96,8 @@ namespace lorviZo.views
 
 
                 // The amount entry and its label appear only for cash.
-                entryValorPagamento.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == 6;
-                lblValorPagamento.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == 6; //Codigo interno do quarito
+                entryValorPagamento.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro;
+                lblValorPagamento.IsVisible = objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro; //Codigo interno do quarito
             }
         }
 
@@ -119,7 +119,7 @@ namespace lorviZo.views
             objFormasPagamentosApp.trocoPara = ((FormasDePagamentosModel)BindingContext).Money;
             // Only cash needs an amount that covers the purchase total. An amount equal to the
             // total passes, for example 50.00 against a total of 50.00.
-            if (objFormasPagamentosApp.cd_TiposFormasPagPDV == 6 && objFormasPagamentosApp.trocoPara < valorCompra)
+            if (objFormasPagamentosApp.cd_TiposFormasPagPDV == (int)classFormasPagamentosApp.enumTiposFormasPagamantos.Dinheiro && objFormasPagamentosApp.trocoPara < valorCompra)
             {
                 this.DisplayAlert("Quarito", string.Format("O valor 'Troco Para' deve ser maior que o valor da compra, de R$ {0}", valorCompra), "OK");
                 return;

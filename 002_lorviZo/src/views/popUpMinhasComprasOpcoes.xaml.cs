@@ -48,7 +48,7 @@ namespace lorviZo.views
 
         void iniciarPop(classPedidosComprasApp objPedidoCompras)
         {
-            if (_objPedidoCompras.cd_status != 1)
+            if (_objPedidoCompras.cd_status != (int)classPedidosComprasApp.enumStatusPedido.PendenteSeparacao)
             {
                 lblCancelar.Opacity = 0.5;
             }
@@ -109,7 +109,7 @@ namespace lorviZo.views
 
             // Cancel only runs while cd_status is 1; the dimmed label in iniciarPop is only a
             // visual cue, this check is what blocks the action.
-            if (tap.CommandParameter.ToString() == "2" && _objPedidoCompras.cd_status == 1)
+            if (tap.CommandParameter.ToString() == "2" && _objPedidoCompras.cd_status == (int)classPedidosComprasApp.enumStatusPedido.PendenteSeparacao)
             {
                 await lbl.ScaleTo(1.2, 100);
                 await lbl.ScaleTo(1, 100);
