@@ -119,9 +119,7 @@ namespace lorviZo.views
             obj.descricao = e.descricao;
             obj.observacaoPedidosCompras = e.observacao;
             popImagem.objMercadoria = obj;
-            // Quantity is converted with pt-BR number rules before the final price is computed.
-            decimal quantidade = Convert.ToDecimal(e.quantidade, new CultureInfo("pt-BR").NumberFormat);
-            decimal valorFinal = classModulo.precoFinalMercadoria(e, quantidade);
+            decimal valorFinal = classModulo.precoFinalMercadoria(e, e.quantidade);
             string valor = "R$ " + valorFinal.ToString("N2", new CultureInfo("pt-BR").NumberFormat);
             popImagem.valor = valor;
             PopupNavigation.Instance.PushAsync(popImagem);
