@@ -135,6 +135,32 @@ namespace lorviZo.Tests
         }
 
         [Fact]
+        public void Trocar_de_filial_com_o_carrinho_vazio_ou_sem_resposta_do_servidor()
+        {
+            using var s = new Sessao();
+            Compra.Catalogo(s);
+            Compra.Adicionar(s, "picanha");
+            s.Tocar("GridFilial");
+            s.Linha("Lorvizo São José");
+            s.Responder();
+            Assert.StartsWith("alerta Quarito: A mudança da filial fez com que seu carrinho de compras fosse esvaziado.", s.Dialogo);
+            s.Responder();
+            s.Tocar("GridFilial");
+            s.Linha("Lorvizo Centro");
+            s.Tocar("GridFilial");
+            Assert.Contains("tocável GridFilial: Lorvizo São José |", s.Linha("Lorvizo São José"));   // back to the emptied cart's branch
+
+            Compra.Adicionar(s, "arroz tipo");
+            s.Servidor.Dispose();   // the revalidation gets no answer: the cart stays
+            s.Tocar("GridFilial");
+            s.Linha("Lorvizo Centro");
+            s.Responder();
+            Assert.Equal("alerta Quarito: Ops! Verifique sua conexão. [OK]", s.Dialogo);
+            s.Responder();
+            Assert.Contains("texto: Carrinho - R$ 25,90", s.Responder());
+        }
+
+        [Fact]
         public void Carrinho_soma_unidades_quilos_e_leve_3_pague_2_guarda_a_observacao_e_abre_a_entrega()
         {
             using var s = new Sessao();

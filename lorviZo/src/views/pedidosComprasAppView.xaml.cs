@@ -367,7 +367,13 @@ namespace lorviZo.views
                     objMercadoria.listarGeralCarrinho(obj.pedidoComprasFilial, codigosProdutos);
                 }
                 else
+                {
+                    // With an empty cart the new branch is stored as well, so the next change is
+                    // compared against the branch on screen.
+                    obj.pedidoComprasFilial = objFilialSelecionada.filial;
+                    obj.inserirPedidoComprasFilial();
                     liselraVan();
+                }
                 }
         }
 
@@ -379,11 +385,11 @@ namespace lorviZo.views
             // The old cart is read before it is deleted, so the quantities can be reapplied.
             // Products missing at the new branch are simply not reinserted.
             objCarrinho.listarRegistrosLocal(ref lstInsert);
-            // The local cart is emptied before the error check, so a failed request leaves the
-            // cart empty.
-            objCarrinho.deleteCarrinhoLocal();
             if(!e.erro)
             {
+                // The local cart is emptied only once the request succeeded, so a failed request
+                // keeps the cart.
+                objCarrinho.deleteCarrinhoLocal();
                 if(e.lstClassMercadoria.Count>0)
                 {
                     foreach (classesAPP.classMercadorias item in e.lstClassMercadoria)
@@ -429,9 +435,8 @@ namespace lorviZo.views
             }
             else
             {
-                // On error this pops the top popup, expected to be the loading popup. The
-                // popAtivado flag on popCaregando is not cleared here.
-                await PopupNavigation.Instance.PopAsync(true);
+                // On error the loading popup is closed only if it is showing.
+                carregando(false);
                 await DisplayAlert("Quarito", e.messageError, "OK");
                
             }
@@ -869,8 +874,8 @@ namespace lorviZo.views
             }
             // An odd count leaves one product, shown alone in a row with a null partner and no
             // divider after it. When the count is even, the last child is a divider and is removed
-            // here. When the count is zero, the last child is the sort and filter header added by
-            // iniciarOrdenacaoFiltros, and that header gets removed instead.
+            // here. When the count is zero, the only child is the sort and filter header added by
+            // iniciarOrdenacaoFiltros, and it stays.
             if (lstClassMercadoria.Count == 1)
             {
                 componentes.pedidosComprasItensCombo obj = new componentes.pedidosComprasItensCombo(lstClassMercadoria.First(), null, _width / 2);
@@ -881,7 +886,7 @@ namespace lorviZo.views
                 stckMercadorias.Children.Add(obj);
 
             }
-            else
+            else if (stckMercadorias.Children.Count > 1)
             {
                 //remove divisor do final
                 stckMercadorias.Children.RemoveAt(stckMercadorias.Children.Count - 1);
