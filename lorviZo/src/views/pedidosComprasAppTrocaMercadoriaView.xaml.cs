@@ -259,12 +259,12 @@ namespace lorviZo.views
 
             
 
-            // The save is started before the popup is pushed. The completion handler pops that
+            // The save is started only after the popup is pushed. The completion handler pops that
             // popup, so both must stay paired.
-            inserirSugestoes(lstMercadorias);
             await PopupNavigation.Instance.PushAsync(pop);
             // While this flag is set, the hardware back button is swallowed.
             pop.popAtivado = true;
+            inserirSugestoes(lstMercadorias);
         }
 
         public void inserirSugestoes(List<classMercadorias> lstMercadorias)
