@@ -246,11 +246,11 @@ namespace lorviZo.componentes
 
                     if (indiceAtual == "." || indiceAtual == ",") {
 
-                        // Restoring the old text raises TextChanged again; the flag set next makes
+                        // Restoring the old text raises TextChanged again; the flag set first makes
                         // that second call only reset the flag instead of re-checking the restored
                         // text.
-                        edtQuantidade.Text = e.OldTextValue;
                         edtQuantidadeEvitaLoop = true;
+                        edtQuantidade.Text = e.OldTextValue;
                         calculaValorTotal(edtValoritem.Text, e.OldTextValue);
 
                         return;
