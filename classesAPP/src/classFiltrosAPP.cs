@@ -11,6 +11,8 @@ namespace classesAPP
     {
         private string str_erro = string.Empty;
 
+        public string erro { get { return str_erro; } }
+
         readonly SQLiteConnection _conexao;
 
         public List<classMercadoriasFiltrosAppInterligacao> lstMercadoriasFiltrosAppInterligacao { get; set; } = new List<classMercadoriasFiltrosAppInterligacao>();

@@ -458,7 +458,7 @@ namespace classesAPP
             classCarrinhoCompras objCarrinhoCompras = new classCarrinhoCompras();
             if (!objCarrinhoCompras.criarTabela())
             {
-                str_erro = objConfig.erro;
+                str_erro = objCarrinhoCompras.erro;
                 return false;
             }
 
@@ -467,14 +467,14 @@ namespace classesAPP
             objEstruturas.iniciarConexao();
             if (!objEstruturas.criarTabela())
             {
-                str_erro = objConfig.erro;
+                str_erro = objEstruturas.erro;
                 return false;
             }
 
             classMercadorias objMercadorias = new classMercadorias();
             if (!objMercadorias.criarTabela())
             {
-                str_erro = objConfig.erro;
+                str_erro = objMercadorias.erro;
                 return false;
             }
 
@@ -511,21 +511,21 @@ namespace classesAPP
             classHorariosEntregas objHorariosEntregas = new classHorariosEntregas();
             if (!objHorariosEntregas.CriarTabela())
             {
-                str_erro = objClientesCartoes.erro;
+                str_erro = objHorariosEntregas.erro;
                 return false;
             }
 
             classFiltrosAPP objFiltrosApp = new classFiltrosAPP();
             if (!objFiltrosApp.criarTabelas())
             {
-                str_erro = objConfig.erro;
+                str_erro = objFiltrosApp.erro;
                 return false;
             }
 
             classFavoritos objFavoritos = new classFavoritos();
             if (!objFavoritos.criarTabela())
             {
-                str_erro = objConfig.erro;
+                str_erro = objFavoritos.erro;
                 return false;
             }
 
@@ -533,14 +533,14 @@ namespace classesAPP
             classFormasPagamentosApp objFormasPagamentos = new classFormasPagamentosApp();
             if (!objFormasPagamentos.CriarTabela())
             {
-                str_erro = objConfig.erro;
+                str_erro = objFormasPagamentos.erro;
                 return false;
             }
 
             classConfig2 objConfig2 = new classConfig2();
             if (!objConfig2.CriarTabela())
             {
-                str_erro = objConfig.erro;
+                str_erro = objConfig2.erro;
                 return false;
             }
 
