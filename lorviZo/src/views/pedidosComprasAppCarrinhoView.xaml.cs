@@ -236,7 +236,8 @@ namespace lorviZo.views
                 var objCliente = new classClientesCartoes();
                 objCliente.cd_cliente = objConfig.numeroClienteLogado;
                 // Local cards are deleted before the new ones are inserted, so the stored cards
-                // match the server list. A null list leaves no stored cards.
+                // match the server list. A null list leaves no stored cards. The server keeps the
+                // security codes of its cards; none is stored here.
                 objCliente.deletarCartoes();
                 if (e.lstClientesCartoes != null)
                 {
@@ -247,7 +248,7 @@ namespace lorviZo.views
                         objCliente.nome = item.nome;
                         objCliente.validade = item.validade;
                         objCliente.id = item.id;
-                        objCliente.codigoSeguranca = item.codigoSeguranca;
+                        objCliente.codigoSeguranca = string.Empty;
                         objCliente.inserirRegistroLocal();
                     }
                 }
