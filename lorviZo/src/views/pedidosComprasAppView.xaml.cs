@@ -335,16 +335,17 @@ namespace lorviZo.views
                 //reseta pesquisa
                 entryProcurar.Text = null;
                 evitaLoopSecoes = 0;
+                // The new branch is saved as the order branch, with or without a cart, so the next
+                // change is compared against the branch on screen and a cart is revalidated
+                // against it.
+                obj.pedidoComprasFilial = objFilialSelecionada.filial;
+                obj.inserirPedidoComprasFilial();
+                obj.obter();
                 //verifica produtos carrinho
                 classesAPP.classCarrinhoCompras obj2 = new classesAPP.classCarrinhoCompras();
                 if (obj2.existeRegistros())
                 {
                     await DisplayAlert("Quarito", "Como já existem itens no carrinho e você alterou a filial, teremos que verificar todos os seus itens.", "OK");
-                    // The new branch is saved as the order branch before the cart is revalidated
-                    // against it.
-                    obj.pedidoComprasFilial = objFilialSelecionada.filial;
-                    obj.inserirPedidoComprasFilial();
-                    obj.obter();
                     stckMercadorias.Children.Clear();
                     habilitarInteracoes(false);
                     classesAPP.classCarrinhoCompras objCarrinho = new classesAPP.classCarrinhoCompras();
@@ -367,13 +368,7 @@ namespace lorviZo.views
                     objMercadoria.listarGeralCarrinho(obj.pedidoComprasFilial, codigosProdutos);
                 }
                 else
-                {
-                    // With an empty cart the new branch is stored as well, so the next change is
-                    // compared against the branch on screen.
-                    obj.pedidoComprasFilial = objFilialSelecionada.filial;
-                    obj.inserirPedidoComprasFilial();
                     liselraVan();
-                }
                 }
         }
 
